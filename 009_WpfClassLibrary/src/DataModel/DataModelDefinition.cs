@@ -42,6 +42,10 @@ namespace WpfClassLibrary.DataModel
             Value = V;
         }
 
+        public DbcSignalValueItem(string Des, int V) : this(Des, (uint)V)
+        {
+        }
+
         [XmlElement("Description")]
         public string Description { get; set; }
 
@@ -77,6 +81,25 @@ namespace WpfClassLibrary.DataModel
             int Index = Origin / 8;
             int Remainder = Origin % 8;
             return (Index + 1) * 8 - Remainder - 1;
+        }
+
+        /// <summary>
+        /// Loads one LDF signal from "offset, name, size, init, publisher, subscribers…"; true
+        /// when the publisher is the given transmitter. LIN is LSB first (ByteOrderFlag false).
+        /// </summary>
+        public bool LoadLdfSignal(string transmitter, string info)
+        {
+            string[] items = info.Split(',');
+            SignalName = items[1].Trim();
+            SignalSize = int.Parse(items[2].Trim());
+            StartBit = _GetStartBit(int.Parse(items[0].Trim()));
+            ByteOrderFlag = false;
+            ReceiveNodes = new List<string>();
+            for (int i = 5; i < items.Length; i++)
+            {
+                ReceiveNodes.Add(items[i].Trim());
+            }
+            return items[4].Trim() == transmitter;
         }
 
         [XmlElement("SignalName")]

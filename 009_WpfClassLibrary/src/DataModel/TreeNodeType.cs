@@ -17,5 +17,15 @@ namespace WpfClassLibrary.DataModel
         NodeCategory,
         [XmlEnum(Name = "4")]
         NodeTestCase,
+        // The port tree: the view model sets Device/CAN, the window tests Title/Page, the tree
+        // tests device/Item, so each group names one value.
+        Root,
+        Chapter,
+        Title,
+        Device = Title,
+        device = Title,
+        Page,
+        CAN = Page,
+        Item = Page,
     }
 }
