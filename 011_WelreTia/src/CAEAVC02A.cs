@@ -1,4 +1,4 @@
-using WelreTia.Common;
+using FendarenCommon;
 using WelreTia.EnumDefine;
 using WelreTia.StructDefine;
 using System;
@@ -1056,10 +1056,6 @@ namespace WelreTia
             {
                 return;
             }
-            // isseting blocks transmit and LIN schedule calls until the 300 ms settle delay below
-            // has passed.
-            isseting = true;
-
             // The rate comes from the enum member name with "Baud_" removed. A member without that
             // prefix sends 999.
             int b = 999;
@@ -1067,6 +1063,9 @@ namespace WelreTia
             {
                 b = int.Parse(Enum.GetName(typeof(eCanBaudRateTypes), baudtype).Replace("Baud_", ""));
             }
+            // isseting blocks transmit and LIN schedule calls until the 300 ms settle delay below
+            // has passed.
+            isseting = true;
             List<byte> buf = new List<byte> { 0x00, 0x01, 0x01, 0x00, 0x00, 0x00 };
             try
             {
@@ -1112,13 +1111,12 @@ namespace WelreTia
             {
                 return;
             }
-            isseting = true;
-
             int b = 999;
             if (Enum.GetName(typeof(eCanBaudRateTypes), baudtype).StartsWith("Baud_"))
             {
                 b = int.Parse(Enum.GetName(typeof(eCanBaudRateTypes), baudtype).Replace("Baud_", ""));
             }
+            isseting = true;
             // Same layout as SetBaudCAN, but sub-command 0x02 instead of 0x01 selects the FD rate.
             List<byte> buf = new List<byte> { 0x00, 0x01, 0x02, 0x00, 0x00, 0x00 };
             try
@@ -1290,7 +1288,7 @@ namespace WelreTia
                     buf[2] = 2;
                     break;
                 default:
-                    break;
+                    return;
             }
             if (terminalRes)
             {

@@ -1,5 +1,5 @@
 using ExceptionRecords;
-using WelreTia.Common;
+using FendarenCommon;
 using WelreTia.StructDefine;
 using System;
 using System.Collections.Generic;
@@ -229,6 +229,7 @@ namespace WelreTia
                             if (IsMatch)
                             {
                                 ResdMessageList.Add(item.DeepCopy());
+                                continue;
                             }
 
 
@@ -619,10 +620,10 @@ namespace WelreTia
 
                 // For diagnostics, a length of 8 or more needs at least 8 data tokens and makes
                 // the message multi-frame. For example "0x7E0 0A 2E F1 90 41 42 43 44 45 46 47"
-                // has length 10.
+                // has length 10. A flow-control frame (30 or 32) stays a single frame.
                 if (dlc >= 8 && IsDiag != false)
                 {
-                    if (dlc == 8 && Regex.IsMatch(Data.Split(' ')[1], "30|32"))
+                    if (Regex.IsMatch(Data.Split(' ')[1], "30|32"))
 
                     {
                     }
@@ -729,7 +730,8 @@ namespace WelreTia
 
             string tjtt = reg.Replace(value, "").Trim();
             // The leftover bytes are padded to 7, for example "44 45 46 47" becomes "44 45 46 47
-            // 00 00 00" when the fill is "00".
+            // 00 00 00" when the fill is "00". Whole groups of 7 leave none, and no padded frame.
+            bool hasLeftover = tjtt != "";
             tjtt = tjtt + " " + string.Join(" ", Enumerable.Repeat(pa, 7 - tjtt.Split(' ').Count()).ToArray());
             int jy = 0;
             foreach (var item in tt)
@@ -737,8 +739,11 @@ namespace WelreTia
                 udf.Add((fa[jy] + item.ToString()).Trim());
                 jy++;
             }
-            udf.Add((fa[jy] + tjtt).Trim());
-            jy++;
+            if (hasLeftover)
+            {
+                udf.Add((fa[jy] + tjtt).Trim());
+                jy++;
+            }
 
             // Adds all-fill frames when the length byte calls for more frames than the data
             // supplied.

@@ -11,7 +11,9 @@ using System.Xml.Serialization;
 using WelreTia;
 using WelreTia.Setting;
 using WelreTia.JsonHandle;
-using WelreTia.ToolFunction;
+using WpfClassLibrary;
+using WpfClassLibrary.DataModel;
+using ConfigMode.Common;
 using ExceptionRecords;
 
 
@@ -100,7 +102,7 @@ namespace WelreTia
                 readAll = Regex.Replace(readAll, @"\/\*[\s\S]*?\*\/", "");// remove /*xxx*/   
                 // Matches a frame header "name : id, node, size {" through the first closing
                 // brace; the size must be a single digit 0 to 8.
-                MatchCollection mc = Regex.Matches(readAll, @".+:\s{0,}0{0,1}x{0,1}X{0,1}\d+,\s{0,}.+\s{0,},\s{0,}[0-8]\s{0,}\{[\s\S]*?\}");
+                MatchCollection mc = Regex.Matches(readAll, @".+:\s{0,}0{0,1}x{0,1}X{0,1}[0-9A-Fa-f]+,\s{0,}.+\s{0,},\s{0,}[0-8]\s{0,}\{[\s\S]*?\}");
                 // Only the first Signal_representation block is used; if it is absent the value is
                 // empty and every signal is dropped below.
                 Match mEncoding = Regex.Match(readAll, @"Signal_representation\s\{[\s\S]*?\}");
@@ -108,7 +110,7 @@ namespace WelreTia
                 {
                     msgContentChip.Clear();
                     LdfMessage tmp_lm = new LdfMessage();
-                    string msgTag = Regex.Match((mItem as Match).Value, @".+:\s{0,}0{0,1}x{0,1}X{0,1}\d+,\s{0,}.+\s{0,},\s{0,}[0-8]\s{0,}").Value.Replace("\t", "");
+                    string msgTag = Regex.Match((mItem as Match).Value, @".+:\s{0,}0{0,1}x{0,1}X{0,1}[0-9A-Fa-f]+,\s{0,}.+\s{0,},\s{0,}[0-8]\s{0,}").Value.Replace("\t", "");
                     tmp_lm.MessageName = msgTag.Split(':')[0].Trim();
                     string xxx = msgTag.Split(':')[1];
                     string[] yyy = msgTag.Split(':')[1].Split(',');
@@ -127,7 +129,7 @@ namespace WelreTia
                         // the Signals section, so the signal name sits at index 1 after ':'
                         // becomes ','.
                         msgContent = msgContent.Split(',')[1].Trim() + ","
-                                + Regex.Match(readAll, @".+" + msgContent.Split(',')[0].Trim() + @"\s{0,}:\s{0,}\d{1,2},\s{0,}0{0,1}x{0,1}X{0,1}\d{1,}\s{0,},\s{0,}.+;").Value;
+                                + Regex.Match(readAll, @".+" + msgContent.Split(',')[0].Trim() + @"\s{0,}:\s{0,}\d{1,2},\s{0,}0{0,1}x{0,1}X{0,1}[0-9A-Fa-f]{1,}\s{0,},\s{0,}.+;").Value;
                         msgContent = msgContent.Replace(":", ",").Replace("\t", "");
                         msgContentChip.Add(msgContent);
                     }
@@ -184,6 +186,7 @@ namespace WelreTia
                 // Schedules are cleared here, after all frames are parsed, so a parse failure
                 // above leaves the previous schedules in place.
                 this.LdfScheduleGroup.Clear();
+                this.ScheduleNameList.Clear();
                 // The schedule block is found only when Signal_encoding_types follows it;
                 // otherwise no schedules are loaded.
                 Match mu = Regex.Match(readAll, @"Schedule_tables[\s\S]+Signal_encoding_types");
@@ -195,6 +198,7 @@ namespace WelreTia
                     ls.ScheduleName = scheduleName;
                     ls.LoadLdfSchedule(dicLdfMsgItems, (item1 as Match).Value.Split('{')[1].Replace("\t", "").Replace("}", ""));
                     this.LdfScheduleGroup.Add(scheduleName, ls);
+                    this.ScheduleNameList.Add(scheduleName);
                 }
                 TxMessageItems.Clear();
                 RxMessageItems.Clear();
@@ -306,9 +310,6 @@ namespace WelreTia
                 // the signal name.
                 string[] InfoItems = item.Split(',');
                 var dbcs = new DbcSignal();
-                // Set before the signal loads, so every message holding at least one signal entry
-                // ends up marked as Tx.
-                this.IsTxMessage = true;
                 if (dbcs.LoadLdfSignal(this.Transmitter, item.Replace(";", "").Trim()))
                 {
                     this.IsTxMessage = true;

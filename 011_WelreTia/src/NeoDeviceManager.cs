@@ -1,6 +1,6 @@
 using ExceptionRecords;
 using WelreTia;
-using WelreTia.Common;
+using FendarenCommon;
 using WelreTia.EnumDefine;
 using WelreTia.StructDefine;
 using System;
@@ -236,7 +236,7 @@ namespace WelreTia
         {
             // IIC timers are keyed by address in bits 16 and up and command in the low 16 bits:
             // address 0x50 with command 0x1234 gives 0x501234.
-            int key = AddrId << 16 | ArbIDOrHeader;
+            int key = AddrId << 16 | (ArbIDOrHeader & 0xFFFF);
             if (_periodIICMessageTimerDic.ContainsKey(key))
             {
                 _periodStopId = key;
@@ -546,6 +546,19 @@ namespace WelreTia
             Thread.Sleep(10);
             _isWaittingPeriodStop = false;
 
+        }
+
+        /// <summary>
+        /// Periodic send of a frame given as hex text ("01 AB 00"). With linByChannel a channel
+        /// named LIN… sends LIN frames; with fdByLength more than 8 bytes go as CAN FD.
+        /// </summary>
+        public void StartPeriodMessageString(int ArbIDOrHeader, string datastring, int Period, bool linByChannel, bool fdByLength, string CanChannle = "CAN1")
+        {
+            byte[] data = datastring.Split(new string[] { " " }, StringSplitOptions.RemoveEmptyEntries).Select(x => Byte.Parse(x, System.Globalization.NumberStyles.AllowHexSpecifier)).ToArray();
+            byte[] b = new byte[Math.Max(8, data.Length)];
+            data.CopyTo(b, 0);
+            StartPeriodMessage(ArbIDOrHeader, b[0], b[1], b[2], b[3], b[4], b[5], b[6], b[7], b.Skip(8).ToArray(), (byte)data.Length, Period,
+                linByChannel && CanChannle.Contains("LIN"), fdByLength && data.Length > 8, CanChannle);
         }
 
         public   void StartPeriodCANFDMessageString(int ArbIDOrHeader, string datastring, byte NumberBytesData, int Period,string CanChannle = "CAN1")
