@@ -46,7 +46,7 @@ namespace GarvoLor
             if (!handled)
             {
                 handled = true;
-                ViewModelLocator.MainStatic.CurDevice.SaveMessageBlock(ViewModelLocator.MainStatic.CurDevice.PauseMsgList);
+                ViewModelLocator.MainStatic.CurDevice?.SaveMessageBlock(ViewModelLocator.MainStatic.CurDevice.PauseMsgList);
             }
 
             Exception ex = (Exception)e.ExceptionObject;
@@ -74,7 +74,7 @@ namespace GarvoLor
             if (!handled)
             {
                 handled = true;
-                ViewModelLocator.MainStatic.CurDevice.SaveMessageBlock(ViewModelLocator.MainStatic.CurDevice.PauseMsgList);
+                ViewModelLocator.MainStatic.CurDevice?.SaveMessageBlock(ViewModelLocator.MainStatic.CurDevice.PauseMsgList);
             }
 
             Exception ex = e.Exception;

@@ -10,6 +10,8 @@ using RenbeMex;
 using FendarenCommon;
 using System.Windows;
 using System.Linq;
+using DbcMessage = WpfClassLibrary.DataModel.OldDbcMessage;
+using LdfMessage = WelreTia.LdfMessage;
 
 namespace ObneVan
 {
@@ -209,21 +211,60 @@ namespace ObneVan
                     item.B6 = data1[6];
                     item.B7 = data1[7];
                     if (isTrue)
-                        FendarenCom.icsneoSetLinScheduleMsgData(item, (int)item.Net);
+                        CurDevice.fendarenSetLinScheduleMsgData(item, item.Net);
                     isTrue = false;
                 }
             }
+        }
+
+        /// <summary>
+        /// Writes value into the Motorola field of bitsCount bits at start bit pos of data; null
+        /// when the field runs past bit 63.
+        /// </summary>
+        internal static byte[] SetBits_MSB(byte[] data, byte bitsCount, byte pos, ulong value)
+        {
+            // Turns the caller's Motorola start bit into its mirror within the byte (bit 0 becomes
+            // 7, bit 9 becomes 14) so bits can be walked upward; the limit check then rejects any
+            // field running past bit 63.
+            pos = (byte)((pos / 8) * 8 + 7 - (pos % 8));
+            if (bitsCount + pos > 64) return null;
+            System.Collections.BitArray ba = new System.Collections.BitArray(data);
+            for (int i = 0; i < bitsCount; i++)
+            {
+                // Bits are taken from value most significant first; each target
+                // position is mirrored back within its byte, because BitArray numbers
+                // bit 0 as the least significant bit of byte 0.
+                ulong temp = (value & ((ulong)1 << (bitsCount - 1 - i)));
+                byte temp1 = (byte)(((pos+i) / 8) * 8 + 7 - ((pos + i) % 8));
+                ba[temp1] = Convert.ToBoolean(temp);
+            }
+            ba.CopyTo(data, 0);
+            return data;
+        }
+
+        /// <summary>
+        /// Writes value into the Intel field of bitsCount bits at bit pos of data; null when the
+        /// field runs past bit 63.
+        /// </summary>
+        internal static byte[] SetBits_Intel(byte[] data, byte bitsCount, byte pos, ulong value)
+        {
+            // Intel layout: bit i of value goes to bit pos+i, with the least significant bit
+            // first. A field may end at bit 63, the last bit of the frame.
+            if (bitsCount + pos > 64) return null;
+            System.Collections.BitArray ba = new System.Collections.BitArray(data);
+            for (int i = 0; i < bitsCount; i++)
+            {
+                ulong temp = (value & ((ulong)1 << i));
+                ba[pos+i] = Convert.ToBoolean(temp);
+            }
+            ba.CopyTo(data, 0);
+            return data;
         }
 
         public void ChangeLinScheduleBits_MSB(string scheduleName, int ArbId, byte bitsCount, byte pos, ulong value)
         {
 
             if (!Dic_Schedules.ContainsKey(scheduleName)) return;
-            // Turns the caller's Motorola start bit into its mirror within the byte (bit 0 becomes
-            // 7, bit 9 becomes 14) so bits can be walked upward; the limit check then rejects any
-            // field reaching bit 63.
-            pos = (byte)((pos / 8) * 8 + 7 - (pos % 8));
-            if (bitsCount + pos >= 64) return;
             byte[] data = new byte[8];
             bool isTrue = true;
             foreach (var item in Dic_Schedules[scheduleName])
@@ -232,18 +273,8 @@ namespace ObneVan
                 {
                     if (isTrue)
                     {
-                        data = new byte[8] { item.B0, item.B1, item.B2, item.B3, item.B4, item.B5, item.B6, item.B7 };
-                        System.Collections.BitArray ba = new System.Collections.BitArray(data);
-                        for (int i = 0; i < bitsCount; i++)
-                        {
-                            // Bits are taken from value most significant first; each target
-                            // position is mirrored back within its byte, because BitArray numbers
-                            // bit 0 as the least significant bit of byte 0.
-                            ulong temp = (value & ((ulong)1 << (bitsCount - 1 - i)));
-                            byte temp1 = (byte)(((pos+i) / 8) * 8 + 7 - ((pos + i) % 8));
-                            ba[temp1] = Convert.ToBoolean(temp);
-                        }
-                        ba.CopyTo(data, 0);
+                        data = SetBits_MSB(new byte[8] { item.B0, item.B1, item.B2, item.B3, item.B4, item.B5, item.B6, item.B7 }, bitsCount, pos, value);
+                        if (data == null) return;
                         if (LinHandler_CRC != null)
                         {
                             data = LinHandler_CRC(ArbId, data);
@@ -258,7 +289,7 @@ namespace ObneVan
                     item.B6 = data[6];
                     item.B7 = data[7];
                     if (isTrue)
-                        FendarenCom.icsneoSetLinScheduleMsgData(item, (int)item.Net);
+                        CurDevice.fendarenSetLinScheduleMsgData(item, item.Net);
                     isTrue = false;
                 }
             }
@@ -268,9 +299,6 @@ namespace ObneVan
         {
 
             if (!Dic_Schedules.ContainsKey(scheduleName)) return;
-            // Intel layout: bit i of value goes to bit pos+i, with the least significant bit
-            // first. A field ending exactly at bit 63 is rejected by the >= test.
-            if (bitsCount + pos >= 64) return;
             byte[] data = new byte[8];
             bool isTrue = true;
             foreach (var item in Dic_Schedules[scheduleName])
@@ -279,14 +307,8 @@ namespace ObneVan
                 {
                     if (isTrue)
                     {
-                        data = new byte[8] { item.B0, item.B1, item.B2, item.B3, item.B4, item.B5, item.B6, item.B7 };
-                        System.Collections.BitArray ba = new System.Collections.BitArray(data);
-                        for (int i = 0; i < bitsCount; i++)
-                        {
-                            ulong temp = (value & ((ulong)1 << i));
-                            ba[pos+i] = Convert.ToBoolean(temp);
-                        }
-                        ba.CopyTo(data, 0);
+                        data = SetBits_Intel(new byte[8] { item.B0, item.B1, item.B2, item.B3, item.B4, item.B5, item.B6, item.B7 }, bitsCount, pos, value);
+                        if (data == null) return;
                         if (LinHandler_CRC != null)
                         {
                             data = LinHandler_CRC(ArbId, data);
@@ -301,7 +323,7 @@ namespace ObneVan
                     item.B6 = data[6];
                     item.B7 = data[7];
                     if (isTrue)
-                        FendarenCom.icsneoSetLinScheduleMsgData(item, (int)item.Net);
+                        CurDevice.fendarenSetLinScheduleMsgData(item, item.Net);
                     isTrue = false;
                 }
             }
@@ -558,6 +580,7 @@ namespace ObneVan
                 ArbIDOrHeader = ArbIDOrHeader & 0x7FFFFFFF;
             }
             icsSpyMessage mse = new icsSpyMessage();
+            GCHandle pingedObj = default(GCHandle);
             mse.ArbIDOrHeader = ArbIDOrHeader;
             if (!Iscanfd || Islintype)
             {
@@ -605,19 +628,11 @@ namespace ObneVan
                         t[i] = 0x00;
                 }
                 // The payload above 8 bytes is pinned so its address stays valid while the timer
-                // keeps sending the message; any earlier handle for the same id is freed and
-                // replaced, and StopPeriodMessage or the finalizer frees it.
-                GCHandle pingedObj = GCHandle.Alloc(t, GCHandleType.Pinned);
+                // keeps sending the message; an earlier handle for the same id is freed once the
+                // new message has replaced it below, and StopPeriodMessage or the finalizer frees
+                // this one.
+                pingedObj = GCHandle.Alloc(t, GCHandleType.Pinned);
                 mse.iExtraDataPtr = pingedObj.AddrOfPinnedObject();
-                if (_periodMessageGchandleDic.ContainsKey(mse.ArbIDOrHeader))
-                {
-                    _periodMessageGchandleDic[mse.ArbIDOrHeader].Free();
-                    _periodMessageGchandleDic[mse.ArbIDOrHeader] = pingedObj;
-                }
-                else
-                {
-                    _periodMessageGchandleDic.Add(mse.ArbIDOrHeader, pingedObj);
-                }
             }
 
             mse.NetworkID = (byte)net;
@@ -637,7 +652,11 @@ namespace ObneVan
             // With change false the running message is left untouched and false is returned.
             if (_periodMessageTimerDic.ContainsKey(ArbIDOrHeader))
             {
-                if (!change) return false;
+                if (!change)
+                {
+                    if (pingedObj.IsAllocated) pingedObj.Free();
+                    return false;
+                }
                 lock (_periodMessageDic)
                 {
                     _periodMessageDic[ArbIDOrHeader] = mse;
@@ -694,6 +713,11 @@ namespace ObneVan
                     }
                 }, ArbIDOrHeader, 0, (uint)Period));
             }
+            // No tick reads the previous payload now that the new message has replaced it.
+            GCHandle oldObj;
+            if (_periodMessageGchandleDic.TryGetValue(ArbIDOrHeader, out oldObj)) oldObj.Free();
+            if (pingedObj.IsAllocated) _periodMessageGchandleDic[ArbIDOrHeader] = pingedObj;
+            else _periodMessageGchandleDic.Remove(ArbIDOrHeader);
             return true;
         }
 

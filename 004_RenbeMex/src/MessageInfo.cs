@@ -2,6 +2,7 @@ using System.Collections.ObjectModel;
 
 using FendarenCommon;
 using ObneVan;
+using EnumDefine = ObneVan.EnumDefine;
 
 namespace RenbeMex
 {

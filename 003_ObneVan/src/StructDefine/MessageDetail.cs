@@ -1,5 +1,5 @@
 using FendarenCommon;
-using FendarenCommon.Classes;
+using LanviNo.Classes;
 using ObneVan.FendarenSDK;
 using System;
 using System.Collections.Generic;
@@ -10,6 +10,9 @@ using System.Text;
 using System.Xml.Serialization;
 using System.Windows.Media;
 using ObneVan.EnumDefine;
+using WpfClassLibrary.DataModel;
+using DbcMessage = WpfClassLibrary.DataModel.OldDbcMessage;
+using LdfMessage = WelreTia.LdfMessage;
 
 namespace ObneVan.StructDefine
 {
@@ -363,7 +366,7 @@ namespace ObneVan.StructDefine
             {
                 // Only the first definition with a matching ID is decoded, because of the break
                 // below. A network whose name contains both CAN and LIN goes down this branch.
-                foreach (FendarenCommon.DbcMessage DbcMsg in NeoDeviceManager.instance.MessagesDbcList)
+                foreach (DbcMessage DbcMsg in NeoDeviceManager.instance.MessagesDbcList)
                 {
                     if (DbcMsg.MessageId == ID)
                     {
