@@ -46,7 +46,13 @@ namespace Tests
         }
     }
 
-    public class ObneVanTests : IClassFixture<ObneVanDevice>
+    [CollectionDefinition("ObneVan device")]
+    public class ObneVanDeviceCollection : ICollectionFixture<ObneVanDevice>
+    {
+    }
+
+    [Collection("ObneVan device")]
+    public class ObneVanTests
     {
         private readonly ObneVanDevice _dev;
 

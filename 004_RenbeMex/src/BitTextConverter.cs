@@ -5,6 +5,7 @@ namespace RenbeMex
     using System.Windows;
     using System.Windows.Data;
     using FendarenCommon;
+    using DbcSignal = WpfClassLibrary.DataModel.DbcSignal;
 
     public class BitTextConverter : IMultiValueConverter
     {

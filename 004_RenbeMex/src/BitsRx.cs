@@ -5,6 +5,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using FendarenCommon;
+using DbcSignal = WpfClassLibrary.DataModel.DbcSignal;
 
 namespace RenbeMex
 {
@@ -92,8 +93,9 @@ namespace RenbeMex
         {
             base.OnApplyTemplate();
 
-            _InitBinding();
+            // The bit list is extended for the extra bytes before MoreByte is bound to it.
             _AddControls();
+            _InitBinding();
         }
         #endregion
 

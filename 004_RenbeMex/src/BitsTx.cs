@@ -10,6 +10,7 @@ using System.Windows.Threading;
 using System.ComponentModel;
 using System.Collections.ObjectModel;
 using System.Threading;
+using DbcSignal = WpfClassLibrary.DataModel.DbcSignal;
 
 namespace RenbeMex
 {
@@ -32,6 +33,17 @@ namespace RenbeMex
             for (int i = 0; i < 64; i++)
             {
                 BitItems.Add(false);
+            }
+            // Byte0..Byte7 follow the edited bits: byte k is BitItems[8k..8k+7], top bit first.
+            DependencyProperty[] bytes = { Byte0Property, Byte1Property, Byte2Property, Byte3Property, Byte4Property, Byte5Property, Byte6Property, Byte7Property };
+            for (int k = 0; k < 8; k++)
+            {
+                MultiBinding byteBinding = new MultiBinding { Mode = BindingMode.TwoWay, Converter = DefaultResource.kByteBitConverter };
+                for (int j = 0; j < 8; j++)
+                {
+                    byteBinding.Bindings.Add(new Binding(String.Format("BitItems[{0}]", 8 * k + j)) { Source = this });
+                }
+                this.SetBinding(bytes[k], byteBinding);
             }
         }
         /// <summary>
@@ -91,7 +103,7 @@ namespace RenbeMex
             IsLinSlaverProperty = DependencyProperty.Register("IsLinSlaver", typeof(bool), typeof(BitsTx));
             MessagePaddingValueProperty = DependencyProperty.Register("MessagePaddingValue", typeof(string), typeof(BitsTx));
 
-            SignalItemsProperty = DependencyProperty.Register("SignalItems", typeof(Dictionary<string, FendarenCommon.DbcSignal>), typeof(BitsTx));
+            SignalItemsProperty = DependencyProperty.Register("SignalItems", typeof(Dictionary<string, DbcSignal>), typeof(BitsTx));
             ArbIdProperty = DependencyProperty.Register("ArbId", typeof(int), typeof(BitsTx), new PropertyMetadata(0));
 
             DlcProperty = DependencyProperty.Register("Dlc", typeof(byte), typeof(BitsTx), new PropertyMetadata((byte)8));
@@ -214,14 +226,14 @@ namespace RenbeMex
 
             if (this.SignalItems != null)
             {
-                Dictionary<String, FendarenCommon.DbcSignal> signalItems = this.SignalItems;
+                Dictionary<String, DbcSignal> signalItems = this.SignalItems;
 
                 // Bindings are prepared on a worker thread, but every element is created inside
                 // the synchronous Dispatcher.Invoke, because WPF elements belong to the UI thread.
                 // Signals are laid out three per grid row, and the loop stops after 60 signals.
                 Thread AddControlThread = new Thread(delegate() {
                     int curIndex = 0;
-                      foreach (FendarenCommon.DbcSignal signal in signalItems.Values)
+                      foreach (DbcSignal signal in signalItems.Values)
                       {
                           //External Start
                           String start = (7 - signal.StartBit % 8 + 8 * (signal.StartBit / 8)).ToString();
@@ -401,9 +413,9 @@ namespace RenbeMex
         /// 信号组对应的
         /// </summary>
         [System.ComponentModel.Category("BitsTx")]
-        public Dictionary<String, FendarenCommon.DbcSignal> SignalItems
+        public Dictionary<String, DbcSignal> SignalItems
         {
-            get { return (Dictionary<String, FendarenCommon.DbcSignal>)GetValue(SignalItemsProperty); }
+            get { return (Dictionary<String, DbcSignal>)GetValue(SignalItemsProperty); }
             set { SetValue(SignalItemsProperty, value); }
         }
 
@@ -535,7 +547,7 @@ namespace RenbeMex
                         }
                         ObneVan.NeoDeviceManager.instance.StartPeriodMessage(bitsTx.ArbId, bitsTx.Byte0, bitsTx.Byte1, bitsTx.Byte2,
                             bitsTx.Byte3, bitsTx.Byte4, bitsTx.Byte5, bitsTx.Byte6, bitsTx.Byte7, bitsTx.MoreByte,bitsTx.Dlc,
-                            bitsTx.Period, IsUseScheduleConfig, true, bitsTx.MessageNet, bitsTx.IsCANFD, false);
+                            bitsTx.Period, IsUseScheduleConfig, true, bitsTx.MessageNet, bitsTx.IsCANFD, bitsTx.FDSwitch);
                     }
                 }
             }
@@ -634,7 +646,7 @@ namespace RenbeMex
                 this.Device.PushTxWork(new ObneVan.TxWorkArg(this.ArbId,
                            myBytes[0], myBytes[1], myBytes[2],
                           myBytes[3], myBytes[4], myBytes[5],
-                          myBytes[6], myBytes[7], this.MoreByte, this.Dlc, IsUseScheduleConfig, this.MessageNet, this.IsCANFD, this.FDSwitch));
+                          myBytes[6], myBytes[7], txMoreBytes, this.Dlc, IsUseScheduleConfig, this.MessageNet, this.IsCANFD, this.FDSwitch));
                 // The work item is queued before the event is signalled, so it is already waiting
                 // when the sender is woken.
                 this.Device.SetTxEvent();
@@ -706,7 +718,7 @@ namespace RenbeMex
                 // Only the copy gets Dlc 0. The stored entry keeps its length, which
                 // NoSendButton_UnChecked sends again.
                 messageInfoTemp.Dlc = 0;
-                ObneVan.FendarenCom.icsneoSetLinScheduleMsgData(messageInfoTemp, (int)this.MessageNet);
+                ObneVan.NeoDeviceManager.instance.CurDevice?.fendarenSetLinScheduleMsgData(messageInfoTemp, this.MessageNet);
             }
         }
 
@@ -749,7 +761,7 @@ namespace RenbeMex
 
             if (messageInfoTemp != null)
             {
-                ObneVan.FendarenCom.icsneoSetLinScheduleMsgData(messageInfoTemp, (int)this.MessageNet);
+                ObneVan.NeoDeviceManager.instance.CurDevice?.fendarenSetLinScheduleMsgData(messageInfoTemp, this.MessageNet);
             }
         }
 
@@ -812,7 +824,7 @@ namespace RenbeMex
                                             // Each matching entry is sent to the device at once,
                                             // so a single byte edit updates the LIN schedule
                                             // there.
-                                            ObneVan.FendarenCom.icsneoSetLinScheduleMsgData(messageInfo, (int)messageInfo.Net);
+                                            ObneVan.NeoDeviceManager.instance.CurDevice?.fendarenSetLinScheduleMsgData(messageInfo, messageInfo.Net);
                                         }
                                     }
                                 }
@@ -872,7 +884,7 @@ namespace RenbeMex
                                             // The new network is stored in the entry and also used
                                             // as the channel the entry is sent on.
                                             messageInfo.Net = newvalue;
-                                            ObneVan.FendarenCom.icsneoSetLinScheduleMsgData(messageInfo, (int)messageInfo.Net);
+                                            ObneVan.NeoDeviceManager.instance.CurDevice?.fendarenSetLinScheduleMsgData(messageInfo, messageInfo.Net);
                                         }
                                     }
                                 }

@@ -45,12 +45,13 @@ namespace RenbeMex
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
             string strValue = value as string;
-            // An empty string maps to zero; any other text goes to base-2 parsing after trimming.
+            // An empty string maps to zero; any other text goes to base-2 parsing once the bars and
+            // spaces of the " 0 | 1 | …" form are removed.
             if(strValue == "")
             {
                 return (byte)0;
             }
-            return System.Convert.ToByte(strValue.Trim(), 2);
+            return System.Convert.ToByte(strValue.Replace("|", "").Replace(" ", ""), 2);
         }
     }
 }

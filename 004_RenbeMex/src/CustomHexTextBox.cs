@@ -129,7 +129,7 @@ namespace RenbeMex
 
     /// <summary>
     /// Space-separated hex bytes; 192 characters covers 64 bytes written as "XX " (64 × 3). The
-    /// base HexTextBox text filter stays attached too, and it rejects a space on its own.
+    /// base HexTextBox text filter stays attached too; this filter decides after it.
     /// </summary>
     public class HexSpaceTextBox : HexTextBox
     {
@@ -137,9 +137,9 @@ namespace RenbeMex
         {
             this.MaxLength = 192;
             this.PreviewKeyDown += HexSpaceTextBox_PreviewKeyDown;
-            // This handler runs after the base one, so a space is blocked, since e.Handled ends up
-            // set to true by the base check.
-            this.PreviewTextInput += OnPreviewTextInput;
+            // This handler runs after the base one and also when the base one rejected the input,
+            // so a space gets through.
+            this.AddHandler(PreviewTextInputEvent, new TextCompositionEventHandler(OnPreviewTextInput), true);
         }
         private void HexSpaceTextBox_PreviewKeyDown(object sender, KeyEventArgs e)
         {

@@ -27,7 +27,7 @@ namespace RenbeMex
         /// Each converter is one instance shared by every binding that names it, so per-binding
         /// data must come through ConverterParameter, as BitsRx passes the signal or LED item.
         /// </summary>
-        public static readonly ByteBitConverter kByteBitConverter = new ByteBitConverter();
+        public static readonly BitByteConverter kByteBitConverter = new BitByteConverter();
 
         public static readonly BitByteArrayConverter kBitByteArrayConverter = new BitByteArrayConverter();
 

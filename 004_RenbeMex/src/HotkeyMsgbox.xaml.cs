@@ -105,7 +105,10 @@ namespace RenbeMex
         {
             // Tag holds the row's index, which is used directly as the position in _hMOC.
             MsgEditBox bt = new MsgEditBox(_hMOC[(int)(sender as TextBlock).Tag].msg);
-            bt.ShowDialog();
+            if (bt.ShowDialog() == true)
+            {
+                _hMOC[(int)(sender as TextBlock).Tag].msg = bt.Msg;
+            }
         }
         private void TextBox_PreviewKeyDown(object sender, KeyEventArgs e)
         {

@@ -127,8 +127,8 @@ namespace RenbeMex
 
         /// <summary>
         /// Space-separated hex of the first Dlc bytes of B0..B7, for example Dlc 3 gives "01 02 03
-        /// ". The trailing space is dropped only when Dlc is exactly 8; above 8 gives the first
-        /// seven bytes, and MoreByte is never shown.
+        /// ". With Dlc 8 or more all eight are shown without the trailing space, and MoreByte is
+        /// never shown.
         /// </summary>
         public string Datas
         {
@@ -149,7 +149,7 @@ namespace RenbeMex
                     str += B5.ToString("X2") + " ";
                 if (Dlc >= 7)
                     str += B6.ToString("X2") + " ";
-                if (Dlc == 8)
+                if (Dlc >= 8)
                     str+=  B7.ToString("X2");
 
                 return str;

@@ -21,6 +21,8 @@ namespace RenbeMex
         public MsgEditBox(string msg)
         {
             InitializeComponent();
+            Msg = msg;
+            DataContext = this;
             // One checkbox per data bit, 0 to 7, docked left in order.
             for(int i=0 ;i<8;i++)
             {
@@ -41,6 +43,26 @@ namespace RenbeMex
             // keep their set width.
             Dp1.Children.Add(new Label());
         }
+        private string _msg;
+
+        /// <summary>
+        /// The message being edited; read it back once the box is closed with OK.
+        /// </summary>
+        public string Msg
+        {
+            get { return _msg; }
+            set
+            {
+                _msg = value;
+                NotifyPropertyChanged("Msg");
+            }
+        }
+
+        private void Ok_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
+        }
+
         private int _id;
         private int _dlc;
         public int ID

@@ -11,6 +11,7 @@ using System.IO;
 using System.Collections.ObjectModel;
 using FendarenCommon;
 using ObneVan;
+using EnumDefine = ObneVan.EnumDefine;
 
 namespace RenbeMex
 {  
@@ -138,11 +139,9 @@ namespace RenbeMex
                     for (int i = 0; i < (num - framesTx_Count); i++)
                     {
                         MessageInfo NodeConfigInfo = new MessageInfo();
-                        // Seeds B0 counting up from 0x21; for example, 5 existing rows and i = 0
-                        // gives 37. Values above 47 wrap to 33 + B0 % 48, so 48 gives 33.
-                        NodeConfigInfo.B0 = (byte)(framesTx_Count + i - 1 + 33);
-                        if (NodeConfigInfo.B0 > 47)
-                            NodeConfigInfo.B0 = (byte)(33 + NodeConfigInfo.B0 % 48);
+                        // Seeds B0 with the consecutive-frame number of the row: row 1 gives 0x21,
+                        // row 15 0x2F, row 16 0x20 and row 17 0x21 again.
+                        NodeConfigInfo.B0 = (byte)(0x20 | ((framesTx_Count + i) & 0x0F));
                         if (framesTx_Count != 0)
                             NodeConfigInfo.ArbId = Ctrl.MessageCol[framesTx_Count - 1].ArbId;
                         else
@@ -217,8 +216,8 @@ namespace RenbeMex
 
         /// <summary>
         /// Queues every row Count times with a delay item between sends, skipping only the delay
-        /// after the very last send, then signals the device to run the queue. A Count of 0 or
-        /// below never reaches i, so the loop runs until int overflow.
+        /// after the very last send, then signals the device to run the queue. A row with a Count
+        /// of 0 or below is not sent.
         /// </summary>
         public void OnTx()
         {
@@ -228,7 +227,7 @@ namespace RenbeMex
                 int framesTx_Count = 0;
                 foreach (var temp in MessageCol)
                 {
-                    for (int i = 0; i != temp.Count; i++)
+                    for (int i = 0; i < temp.Count; i++)
                     {
                         this.Device.PushTxWork(new TxWorkArg(temp.ArbId, temp.B0, temp.B1, temp.B2, temp.B3, temp.B4, temp.B5, temp.B6, temp.B7,
                             temp.MoreByte, temp.Dlc, temp.Net.ToString().Contains("LIN"), temp.Net, temp.IsCANFD,temp.FdSwitch));

@@ -40,8 +40,9 @@ namespace RenbeMex
         }
         public NumericEntry()
         {
-            InitializeComponent();
+            // The commands exist before the +/- buttons of the markup take them.
             InitializeCommands();
+            InitializeComponent();
         }
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)    //当控件被加载时，初始化Value的值
@@ -65,8 +66,8 @@ namespace RenbeMex
             { 
                 this.SetValue(NumericEntry.ValueProperty, value);
                 // Bindings and SetValue calls do not pass through this setter, so only assignments
-                // through this property refresh the text box.
-                this.txt_MainBox.Text = value.ToString();
+                // through this property refresh the text box, with the value as clamped.
+                this.txt_MainBox.Text = this.Value.ToString();
             }
         }
         /// <summary>

@@ -12,6 +12,9 @@ using System.Collections.ObjectModel;
 using System.Collections.Generic;
 using System.Windows.Controls.Primitives;
 using System.Threading;
+using DbcFileHandle = WpfClassLibrary.DataModel.OldDbcFileHandle;
+using LdfFileHandle = WelreTia.LdfFileHandle;
+using LdfMessage = WelreTia.LdfMessage;
 
 namespace RenbeMex
 {
@@ -73,6 +76,7 @@ namespace RenbeMex
                 // throws.
                 pageViewer.lbTxMessage.ItemsSource = (args.NewValue as DbcFileHandle).TxMessageItems;
                 pageViewer.lbRxMessage.ItemsSource = (args.NewValue as DbcFileHandle).RxMessageItems;
+                (args.NewValue as DbcFileHandle).RxMessageItems.ForEach(x => ReceiveInto(x.MessageId, x.MessageSize));
             }
         }
 
@@ -123,6 +127,10 @@ namespace RenbeMex
                 pageViewer.LinR.Visibility = Visibility.Visible;
                 pageViewer.lbTxMessage7.ItemsSource = (args.NewValue as LdfFileHandle).TxMessageItems;
                 pageViewer.lbRxMessage8.ItemsSource = (args.NewValue as LdfFileHandle).RxMessageItems;
+                foreach (LdfMessage rx in (args.NewValue as LdfFileHandle).RxMessageItems)
+                {
+                    ReceiveInto(rx.MessageId, rx.MessageSize);
+                }
 
                 pageViewer.cbScheduleNameList7.ItemsSource = (args.NewValue as LdfFileHandle).ScheduleNameList;//向调度表选项填数据
                 // An empty schedule list leaves the combo box with no selection.
@@ -132,6 +140,45 @@ namespace RenbeMex
                 }
 
             }
+        }
+
+        /// <summary>
+        /// Gives the BitsRx of an Rx message the RxMessage it binds to, and has the current
+        /// device's received frames update it.
+        /// </summary>
+        private static void ReceiveInto(int id, int dlc)
+        {
+            lock (BitsRx.s_rxMsgDic)
+            {
+                if (!BitsRx.s_rxMsgDic.ContainsKey(id))
+                {
+                    BitsRx.s_rxMsgDic.Add(id, new RxMessage((byte)dlc));
+                }
+            }
+            if (NeoDeviceManager.instance.CurDevice != null)
+            {
+                NeoDeviceManager.instance.CurDevice.RxEventHandler -= UpdateRxMessage;
+                NeoDeviceManager.instance.CurDevice.RxEventHandler += UpdateRxMessage;
+            }
+        }
+
+        private static void UpdateRxMessage(ObneVan.StructDefine.MessageDetail msg)
+        {
+            RxMessage rx;
+            lock (BitsRx.s_rxMsgDic)
+            {
+                if (!BitsRx.s_rxMsgDic.TryGetValue(msg.ID, out rx)) return;
+            }
+            RxMessage received = new RxMessage(msg);
+            rx.Byte0 = received.Byte0;
+            rx.Byte1 = received.Byte1;
+            rx.Byte2 = received.Byte2;
+            rx.Byte3 = received.Byte3;
+            rx.Byte4 = received.Byte4;
+            rx.Byte5 = received.Byte5;
+            rx.Byte6 = received.Byte6;
+            rx.Byte7 = received.Byte7;
+            if (received.MoreByte != null) rx.MoreByte = received.MoreByte;
         }
 
         /// <summary>
@@ -496,11 +543,21 @@ where childItem : DependencyObject
         private void btn_Sendms3C_Checked(object sender, RoutedEventArgs e)
         {
             btn_ScheduleSend.IsChecked = false;
+            // The selected LIN message is the wake-up header sent after the 0x3C frame.
+            LdfMessage head = lbTxMessage7.SelectedItem as LdfMessage;
+            int delay;
+            if (head == null || !int.TryParse(tb_Delat3C.Text, out delay))
+            {
+                new Toast().Show("请选择唤醒报文并输入中断时间");
+                btn_Sendms3C.IsChecked = false;
+                return;
+            }
+            NeoDeviceManager.instance.Start3CSleepStress(delay, head.MessageId, MessageNet);
         }
 
         private void btn_Sendms3C_Unchecked(object sender, RoutedEventArgs e)
         {
-            
+            NeoDeviceManager.instance.StopAll3CSleep();
         }
 
         private void ScheduleSend_Checked(object sender, RoutedEventArgs e)
@@ -509,12 +566,16 @@ where childItem : DependencyObject
             // turned off.
             cbScheduleNameList7.IsEnabled = false;
             btn_Sendms3C.IsChecked = false;
-
+            NeoDeviceManager.instance.StartLinHeaderSchedule(cbScheduleNameList7.SelectedItem as string);
         }
 
         private void ScheduleSend_Unchecked(object sender, RoutedEventArgs e)
         {
             cbScheduleNameList7.IsEnabled = true;
+            if (cbScheduleNameList7.SelectedItem != null)
+            {
+                NeoDeviceManager.instance.StopLinSchedule((string)cbScheduleNameList7.SelectedItem);
+            }
         }
 
         /// <summary>

@@ -1,4 +1,5 @@
 using ObneVan;
+using EnumDefine = ObneVan.EnumDefine;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
@@ -135,8 +136,10 @@ namespace RenbeMex.Classes
         }
         protected void OnStopPeriod()
         {
-            // FrameNums is passed here as the number of periodic messages to stop.
-            NeoDeviceManager.instance.StopPeriodMessage(FrameNums);
+            foreach (var item in MessageCol)
+            {
+                NeoDeviceManager.instance.StopPeriodMessage(item.ArbId);
+            }
             _isPeriodTxStart = false;
         }
         /// <summary>
@@ -184,9 +187,8 @@ namespace RenbeMex.Classes
         }
         private void PeriodTxButton_UnChecked(object sender, RoutedEventArgs e)
         {
-            // Unchecking the toggle stops the same FrameNums messages that StopPeriodCommand
-            // stops.
-            NeoDeviceManager.instance.StopPeriodMessage(FrameNums);
+            // Unchecking the toggle stops the same messages that StopPeriodCommand stops.
+            OnStopPeriod();
         }
     }
 }

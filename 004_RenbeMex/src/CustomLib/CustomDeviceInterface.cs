@@ -46,9 +46,8 @@ namespace RenbeMex.CustomLib
 
                 var netPort = (eNetWorkID)net;
 
-                // Received bytes are read from properties named B1, B2 and so on, up to r.Len; a
-                // length with no matching property makes GetProperty return null and the call
-                // throw, which is shown in a message box.
+                // Received bytes are read from properties named B1 to B8, and the bytes past 8
+                // from ExtraByte, up to r.Len.
                 ObneVan.RxMessageEventHandler t =
                     r =>
                     {
@@ -60,7 +59,7 @@ namespace RenbeMex.CustomLib
                                 for (var i = 0; i < r.Len; i++)
                                 {
                                     var p = typeof(MessageDetail).GetProperty("B" + (i + 1));
-                                    nByte.Add((byte)(p.GetValue(r, null)));
+                                    nByte.Add(i < 8 ? (byte)(p.GetValue(r, null)) : r.ExtraByte[i - 8]);
                                 }
                                 callback(nByte);
                             }
@@ -110,7 +109,7 @@ namespace RenbeMex.CustomLib
                                 for (var i = 0; i < r.Len; i++)
                                 {
                                     var p = typeof(MessageDetail).GetProperty("B" + (i + 1));
-                                    nByte.Add((byte)(p.GetValue(r, null)));
+                                    nByte.Add(i < 8 ? (byte)(p.GetValue(r, null)) : r.ExtraByte[i - 8]);
                                 }
                                 callback(nByte);
                             }

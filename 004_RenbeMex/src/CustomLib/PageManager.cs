@@ -71,7 +71,7 @@ namespace RenbeMex.CustomLib
         public Visibility IsEditable
         {
             get { return _isEditable ? Visibility.Visible : Visibility.Collapsed; }
-            set { PropertyChange("IsEditable"); }
+            set { _isEditable = value == Visibility.Visible; PropertyChange("IsEditable"); }
         }
 
         public bool IsEditing
@@ -272,8 +272,8 @@ namespace RenbeMex.CustomLib
         }
 
         /// <summary>
-        /// Only the name-scope entry moves; the control's Name property is not changed here. Throws
-        /// ArgumentException if the new name is already registered.
+        /// The name-scope entry moves and the control's Name follows it. Throws ArgumentException if
+        /// the new name is already registered.
         /// </summary>
         public PageManager RenameControl(string originName, string name)
         {
@@ -287,6 +287,7 @@ namespace RenbeMex.CustomLib
                 var control = _canvas.FindName(originName);
                 _canvas.UnregisterName(originName);
                 _canvas.RegisterName(name, control);
+                ((FrameworkElement)control).Name = name;
             }
             catch (ArgumentException e)
             {
