@@ -715,10 +715,10 @@ namespace WpfControls.SimpleMsg
                             PortWind_CT01BControlc pZcan1 = this.Spanel.Children[0] as PortWind_CT01BControlc;
                             PortWind_CT01BControlc pZcan2 = this.Spanel.Children[1] as PortWind_CT01BControlc;
 
-                            // When a selection is not in ZCanDefinedDic, CAN1 defaults to 0 and
-                            // CAN2 to 1. If a control is missing, its three bytes stay zero.
+                            // When a selection is not in ZCanDefinedDic, both rates default to 0.
+                            // If a control is missing, its three bytes stay zero.
                             int band1 = 0;
-                            int band2 = 1;
+                            int band2 = 0;
                             byte[] band1b = new byte[3];
                             byte[] band2b = new byte[3];
 
@@ -1215,7 +1215,7 @@ namespace WpfControls.SimpleMsg
         /// </summary>
         public void CreateSpanel(List<byte> lc2 = null)
         {
-            if (this.DeviceTypevalue == null && this.DeviceTypevalue == "")
+            if (this.DeviceTypevalue == null || this.DeviceTypevalue == "")
             {
                 return;
             }
@@ -1349,7 +1349,7 @@ namespace WpfControls.SimpleMsg
             // The list is cleared before any check, so an empty or disabled reply leaves no
             // filters on screen.
             this.FilterItems.Clear();
-            if (this.DeviceTypevalue == null && this.DeviceTypevalue == "")
+            if (this.DeviceTypevalue == null || this.DeviceTypevalue == "")
             {
                 return;
             }

@@ -16,6 +16,7 @@ using WpfControls.Themes;
 using System.IO;
 using WelreTia.Setting;
 using ExceptionRecords;
+using FendarenCommon;
 using ConfigMode.Common;
 using ConfigMode;
 using System.Windows.Threading;
@@ -440,6 +441,11 @@ namespace WpfControls.SimpleMsg
                 switch (butt.Name)
                 {
                     case "yesbutt":
+                        if (HostPlantName.SelectedItem == null || ProjectName.SelectedItem == null || ProductNames.SelectedItem == null)
+                        {
+                            FendarenMessageBox.Instance.Show(this, "请选择主机厂、项目和产品");
+                            break;
+                        }
                         if (IsSharedFolders)
                         {
                             // The chosen product folder is copied from the share to the same
@@ -499,7 +505,7 @@ namespace WpfControls.SimpleMsg
             _toolSetting.ProjectName = ProjectName.SelectedItem.ToString();
             _toolSetting.ProductName = ProductNames.SelectedItem.ToString();
             _toolSetting.UnlockKey = CWM.UnlockKey_;
-            _toolSetting.KeyOperaMachine = cb_KeyOperaMachine.SelectedItem.ToString();
+            _toolSetting.KeyOperaMachine = Convert.ToString(cb_KeyOperaMachine.SelectedItem);
         }
 
         private void Confbutton_Click(object sender, RoutedEventArgs e)

@@ -124,8 +124,8 @@ namespace WpfControls.SimpleMsg
                 // holds the old values, and the new text is read from the editing TextBox.
                 if (e.EditAction == DataGridEditAction.Commit)
                 {
-                    ChangedMsg = ConfigMode.Common.CopyHelper.DeepCopy<FireMessage>(e.Row.Item as FireMessage) as FireMessage;
-                    ChangeBeforeMsg = ConfigMode.Common.CopyHelper.DeepCopy<FireMessage>(e.Row.Item as FireMessage) as FireMessage;
+                    ChangedMsg = FendarenCommon.CopyHelper.DeepCopy<FireMessage>(e.Row.Item as FireMessage) as FireMessage;
+                    ChangeBeforeMsg = FendarenCommon.CopyHelper.DeepCopy<FireMessage>(e.Row.Item as FireMessage) as FireMessage;
 
                     // Fields are picked by header text, so renaming a header in the XAML stops
                     // that column from being tracked.

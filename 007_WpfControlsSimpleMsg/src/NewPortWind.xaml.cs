@@ -24,6 +24,7 @@ namespace WpfControls.SimpleMsg
         public NewPortWind()
         {
             InitializeComponent();
+            PortTreeloOc.AddHandler(PortWind_TreeControl.TestCaseEditRoutedEvent, new EventHandler<PortDeEditRoutedEventArgs>(Port_TestCaseEdit));
             // The view model is a shared singleton. Each new window replaces its Newportwindow
             // reference and binds to the same tree data.
             DataContext = NewPortWindViewMode.instance;

@@ -14,6 +14,7 @@ using WpfClassLibrary.DataModel;
 using WpfControls.Themes;
 using HardwareTypes = WelreTia.EnumDefine.HardwareTypes;
 using eNetWorkID = WelreTia.EnumDefine.eNetWorkID;
+using EnumDefine = WelreTia.EnumDefine;
 
 namespace WpfControls.SimpleMsg
 {
@@ -106,7 +107,7 @@ namespace WpfControls.SimpleMsg
                 for (int i = 1; i < Dedefault.Count(); i++)
                 {
                     CurdDevice _cd = Dedefault[i]._cd;
-                    if (_cd != null || _cd.CurDevice.OpenFlag == true)
+                    if (_cd != null && _cd.CurDevice.OpenFlag == true)
                     {
                         foreach (var Dou in Dedefault[i].Children)
                         {
@@ -144,7 +145,7 @@ namespace WpfControls.SimpleMsg
                 for (int i = 1; i < Dedefault.Count(); i++)
                 {
                     CurdDevice _cd = Dedefault[i]._cd;
-                    if (_cd != null || _cd.CurDevice.OpenFlag == true)
+                    if (_cd != null && _cd.CurDevice.OpenFlag == true)
                     {
                         foreach (var Dou in Dedefault[i].Children)
                         {
@@ -179,7 +180,7 @@ namespace WpfControls.SimpleMsg
                 for (int i = 1; i < Dedefault.Count(); i++)
                 {
                     CurdDevice _cd = Dedefault[i]._cd;
-                    if (_cd != null || _cd.CurDevice.OpenFlag == true)
+                    if (_cd != null && _cd.CurDevice.OpenFlag == true)
                     {
                         foreach (var Dou in Dedefault[i].Children)
                         {
@@ -264,7 +265,7 @@ namespace WpfControls.SimpleMsg
             IsalreadlyOpen =false;
             FireConfigMode.instance.TryCurDeviceOpenToClose();
             FireConfigMode.instance.DeFCuDevi.Clear();
-            Dedefault.Clear();
+            lock (Dedefault) Dedefault.Clear();
         }
 
 
@@ -301,8 +302,7 @@ namespace WpfControls.SimpleMsg
         public bool DeContains(CurdDevice _cd)
         {
             // Matches on the same "<type>:<DeviceString>" text that the CreateDevice_ methods use
-            // for node names. CT01A nodes are labelled with a fixed prefix instead, so they never
-            // match here.
+            // for node names.
             return Dedefault.Where(x=>x.Name == string.Format("{0}:{1}", (HardwareTypes)_cd.CurDevice.DeviceInfo.DeviceType, _cd.CurDevice.DeviceString)).ToList().Count()>0;
         }
 
@@ -313,48 +313,51 @@ namespace WpfControls.SimpleMsg
         {
             // Rebuilt from scratch each time. Index 0 is always the System Settings node, which
             // has no device; every loop over Dedefault skips it by starting at 1.
-            Dedefault.Clear();
-
-            DedevicChd Edefault = new DedevicChd() { Name = "System Settings" };
-
-            Dedefault.Add(Edefault);
-
-
-
-            foreach (var constCurDeviceInfo in _CuDevi)
+            lock (Dedefault)
             {
+                Dedefault.Clear();
 
-                // Device types without a case here get no node and are left out of the tree and of
-                // saving.
-                switch ((HardwareTypes)constCurDeviceInfo.CurDevice.DeviceInfo.DeviceType)
+                DedevicChd Edefault = new DedevicChd() { Name = "System Settings" };
+
+                Dedefault.Add(Edefault);
+
+
+
+                foreach (var constCurDeviceInfo in _CuDevi)
                 {
-                    case HardwareTypes.VCOMBOX_ONE_CH:
-                        Dedefault.Add(CreateDevice_VC01(constCurDeviceInfo));
-                        break;
 
-                    case HardwareTypes.VCOMBOX_TWO_CH:
-                        Dedefault.Add(CreateDevice_VC02A(constCurDeviceInfo));
-                        break;
+                    // Device types without a case here get no node and are left out of the tree and of
+                    // saving.
+                    switch ((HardwareTypes)constCurDeviceInfo.CurDevice.DeviceInfo.DeviceType)
+                    {
+                        case HardwareTypes.VCOMBOX_ONE_CH:
+                            Dedefault.Add(CreateDevice_VC01(constCurDeviceInfo));
+                            break;
 
-                    case HardwareTypes.FIRE:
-                        Dedefault.Add(CreateDevice_Fire(constCurDeviceInfo));
-                        break;
+                        case HardwareTypes.VCOMBOX_TWO_CH:
+                            Dedefault.Add(CreateDevice_VC02A(constCurDeviceInfo));
+                            break;
 
-                    // Both ValueCAN models get the same top-level node. Their channels differ in
-                    // CreateOpenDeveice_ValueCan3 and CreateOpenDeveice_ValueCan4.
-                    case HardwareTypes.VALUECAN3:
-                    case HardwareTypes.VALUECAN4:
-                        Dedefault.Add(CreateDevice_ValueCan(constCurDeviceInfo));
-                        break;
+                        case HardwareTypes.FIRE:
+                            Dedefault.Add(CreateDevice_Fire(constCurDeviceInfo));
+                            break;
 
-                    case HardwareTypes.VIRTUALSERIAL_TWO_CH:
-                        Dedefault.Add(CreateDevice_VS01(constCurDeviceInfo));
-                        break;
+                        // Both ValueCAN models get the same top-level node. Their channels differ in
+                        // CreateOpenDeveice_ValueCan3 and CreateOpenDeveice_ValueCan4.
+                        case HardwareTypes.VALUECAN3:
+                        case HardwareTypes.VALUECAN4:
+                            Dedefault.Add(CreateDevice_ValueCan(constCurDeviceInfo));
+                            break;
 
-                    // CT01A devices get their node from CreateDevice_CT01B.
-                    case HardwareTypes.CT01A:
-                        Dedefault.Add(CreateDevice_CT01B(constCurDeviceInfo));
-                        break;
+                        case HardwareTypes.VIRTUALSERIAL_TWO_CH:
+                            Dedefault.Add(CreateDevice_VS01(constCurDeviceInfo));
+                            break;
+
+                        // CT01A devices get their node from CreateDevice_CT01B.
+                        case HardwareTypes.CT01A:
+                            Dedefault.Add(CreateDevice_CT01B(constCurDeviceInfo));
+                            break;
+                    }
                 }
             }
         }
@@ -1710,7 +1713,7 @@ namespace WpfControls.SimpleMsg
             DedevicChd _tCT01B = new DedevicChd()
             {
                 _cd = _cd,
-                Name = string.Format("{0}:{1}", "RJ28CAN-BR", _cd.CurDevice.DeviceString),
+                Name = string.Format("{0}:{1}", (HardwareTypes)_cd.CurDevice.DeviceInfo.DeviceType, _cd.CurDevice.DeviceString),
                 NodeType = TreeNodeType.Device,
             };
 
@@ -1877,8 +1880,11 @@ namespace WpfControls.SimpleMsg
                 // Port names are read once per pass and reused for every device node in that pass.
                 List<string> sl= SerialPort.GetPortNames().ToList();
 
-
-                foreach (var Edefault in Dedefault)
+                // The tree is walked as it stands at this moment; the UI thread changes it under
+                // the same lock.
+                List<DedevicChd> nodes;
+                lock (Dedefault) nodes = Dedefault.ToList();
+                foreach (var Edefault in nodes)
                 {
                     // Nodes without a device, such as the System Settings node, are skipped.
                     if (Edefault._cd != null)
@@ -1888,10 +1894,9 @@ namespace WpfControls.SimpleMsg
                         // contains its DeviceString.
                         string tmpstring = sl.FirstOrDefault(x => x.Contains(tmpthis));
 
-                        // Missing port: the device is passed to OpenCloseDevice. This loop removes
-                        // no node, so the call repeats on every pass for as long as the port stays
-                        // absent.
-                        if (tmpstring == null)//未找到设备
+                        // Missing port: an open device is closed once; a closed one is left as it
+                        // is.
+                        if (tmpstring == null && Edefault._cd.CurDevice.OpenFlag)//未找到设备
                         {
                             FireConfigMode.instance.OpenCloseDevice(Edefault._cd);
                         }

@@ -79,12 +79,12 @@ namespace WpfControls.SimpleMsg
             };
             StrTestIndexSort();
             #region 过滤ID个数限制14 
-            // Deferred so the warning and delete run after row loading finishes. The delete
-            // removes whatever rows are selected at that time.
+            // Deferred so the warning and removal run after row loading finishes. The rows past
+            // the fourteenth, the ones just added, are removed.
             if (ctm.FilterItems.Count() > 14) {
                 this.Dispatcher.BeginInvoke(new Action(delegate {
                     MessageBox.Show("警告！已超出范围\n最大过滤ID只支持14个");
-                    this.DataGridmenuDelete_Click(sender, new RoutedEventArgs());
+                    while (ctm.FilterItems.Count > 14) ctm.FilterItems.RemoveAt(ctm.FilterItems.Count - 1);
                 }));
             }
             #endregion

@@ -5,6 +5,8 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Collections.ObjectModel;
 using WelreTia;
+using EnumDefine = WelreTia.EnumDefine;
+using StructDefine = WelreTia.StructDefine;
 
 namespace WpfControls.SimpleMsg
 {
@@ -179,11 +181,13 @@ namespace WpfControls.SimpleMsg
         {
             // Tag carries the row's CurrentIndex, which must match its position in MessageCol.
             int index = int.Parse((sender as Button).Tag.ToString());
-            // Rows without a chosen network are not sent.
-            if (MessageCol[index].Net != EnumDefine.eNetWorkID.NETID_INVALID)
+            // Rows without a configured channel are not sent; the channel gives the device and
+            // its network.
+            DefinitionCurChann chann;
+            if (MessageCol[index].ChanNet != null && FireConfigMode.instance.DeFCuDevi.TryGetValue(MessageCol[index].ChanNet, out chann))
             {
                 StructDefine.icsSpyMessage sMsg = new StructDefine.icsSpyMessage();
-                _net = MessageCol[index].Net;
+                _net = MessageCol[index].ChanNet.Contains("LIN") ? chann.CurLinNetWorkID : chann.CurCanNetWorkID;
                 sMsg.NetworkID = (byte)_net;
                 _arbId = MessageCol[index].ArbId;
                 sMsg.ArbIDOrHeader = _arbId;
@@ -240,11 +244,10 @@ namespace WpfControls.SimpleMsg
                     // sent with the LIN flag set.
                     if (_net.ToString().Contains("LIN"))
                     {
-                        // Always transmits on the first device in CuDevi.
-                        FireConfigMode.instance.CuDevi[0].CurDevice.TxMessages(sMsg, 1, true, EnumDefine.eNetWorkID.NETID_LIN);
+                        chann._cd.CurDevice.TxMessages(sMsg, 1, true, _net);
                     }
                     else
-                        FireConfigMode.instance.CuDevi[0].CurDevice.TxMessages(sMsg, 1, false, EnumDefine.eNetWorkID.NETID_LIN);
+                        chann._cd.CurDevice.TxMessages(sMsg, 1, false, _net);
                     string txtMsgTime = "(" + txTime.ToString("yyyy-MM-dd hh:mm:ss:fff") + ")";                    
                     System.Threading.Thread.Sleep(_delayTime);
                 }
@@ -306,9 +309,8 @@ namespace WpfControls.SimpleMsg
             }
             else
             {
-                // The period is DelayTime, and the channel argument is always the string "CAN1",
-                // whatever network the row selects.
-                NeoDeviceManager.instance.StartPeriodMessageString(_arbId, MessageCol[index].ToContString(), _delayTime, true, true, "CAN1");
+                // The period is DelayTime, on the channel the row selects.
+                NeoDeviceManager.instance.StartPeriodMessageString(_arbId, MessageCol[index].ToContString(), _delayTime, true, true, MessageCol[index].ChanNet);
                 button.Content = "停止";
             }
 

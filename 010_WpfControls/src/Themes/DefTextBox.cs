@@ -12,7 +12,7 @@ namespace WpfControls.Themes
     {
 
         public static readonly DependencyProperty DefCornerRadiusProperty =
-           DependencyProperty.RegisterAttached("DefCornerRadius", typeof(CornerRadius), typeof(DefTextBox), new FrameworkPropertyMetadata(null));
+           DependencyProperty.RegisterAttached("DefCornerRadius", typeof(CornerRadius), typeof(DefTextBox), new FrameworkPropertyMetadata(new CornerRadius()));
         public CornerRadius DefCornerRadius
         {
             get { return (CornerRadius)GetValue(DefCornerRadiusProperty); }

@@ -107,8 +107,13 @@ namespace WpfControls.Themes
             this.Close();
             FendarenMessageBox._Instance = null;
         }
+        /// <summary>
+        /// However the box is closed, the next Show makes a new one.
+        /// </summary>
         protected override void OnClosing(System.ComponentModel.CancelEventArgs e)
         {
+            base.OnClosing(e);
+            FendarenMessageBox._Instance = null;
         }
     }
 }
