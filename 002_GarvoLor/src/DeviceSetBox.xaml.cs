@@ -28,18 +28,21 @@ namespace GarvoLor
         private void ToggleButton_Checked(object sender, RoutedEventArgs e)
         {
             // Reassigns the channel list from the current device so the view model republishes it;
-            // this throws if CurDevice is null.
-            ViewModel.ViewModelLocator.MainStatic.AisleList = NeoDeviceManager.instance.CurDevice.AisleList;
+            // with no device the list stays as it is.
+            if (NeoDeviceManager.instance.CurDevice != null)
+                ViewModel.ViewModelLocator.MainStatic.AisleList = NeoDeviceManager.instance.CurDevice.AisleList;
         }
 
         private void ToggleButton_Unchecked(object sender, RoutedEventArgs e)
         {
-            ViewModel.ViewModelLocator.MainStatic.AisleList = NeoDeviceManager.instance.CurDevice.AisleList;
+            if (NeoDeviceManager.instance.CurDevice != null)
+                ViewModel.ViewModelLocator.MainStatic.AisleList = NeoDeviceManager.instance.CurDevice.AisleList;
         }
 
         private void ComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            ViewModel.ViewModelLocator.MainStatic.AisleList = NeoDeviceManager.instance.CurDevice.AisleList;
+            if (NeoDeviceManager.instance.CurDevice != null)
+                ViewModel.ViewModelLocator.MainStatic.AisleList = NeoDeviceManager.instance.CurDevice.AisleList;
         }
 
         private void CheckBox_Checked(object sender, RoutedEventArgs e)

@@ -9,6 +9,7 @@ using System.IO;
 using GarvoLor.ViewModel;
 using System.Text.RegularExpressions;
 using FendarenCommon;
+using WelreTia.Setting;
 
 namespace GarvoLor
 {

@@ -1,4 +1,5 @@
 using ObneVan;
+using EnumDefine = ObneVan.EnumDefine;
 using GalaSoft.MvvmLight;
 
 namespace GarvoLor.Windows

@@ -1,6 +1,8 @@
 using FendarenCommon;
 using GarvoLor.ViewModel;
 using ObneVan;
+using DbcMessage = WpfClassLibrary.DataModel.OldDbcMessage;
+using LdfMessage = WelreTia.LdfMessage;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -101,6 +103,8 @@ namespace GarvoLor.Windows
                 // throw.
                 if (cb.SelectedIndex!=-1)
                 {
+                    // A message without signals leaves nothing chosen.
+                    SelectedSignal = null;
                     if (cbNettype.SelectedItem.ToString().Contains("CAN"))
                     {
                         // 取出信号名称 填充至cbSignalname

@@ -42,9 +42,10 @@ namespace GarvoLor.Windows
         {
             InitializeComponent();
             this.Timer.IsEnabled = true;
-            // Refreshes the displayed values every 50 ms while the window exists.
+            // Refreshes the displayed values every 50 ms while the window is open.
             this.Timer.Interval = TimeSpan.FromMilliseconds(50);
             this.Timer.Tick += new EventHandler(this.Timer_Tick);
+            this.Closed += (s, e) => this.Timer.Stop();
         }
 
         /// <summary>
@@ -69,15 +70,15 @@ namespace GarvoLor.Windows
                 {
                     MessageDetail message = IdMsgItems[listId.IndexOf(sigName.MsgID)];
                     bool isFind = false;
+                    // An entry reads "name^description^[raw]": the whole name must stand at its start.
+                    string pattern = "^" + Regex.Escape(sigName.SignalName) + @"\^.+";
                     foreach (string item in message.DetailS)
                     {
-                        // The signal name is used as a regex pattern, so names with regex
-                        // characters change what matches.
-                        if (Regex.IsMatch(item, sigName.SignalName+".+"))
+                        if (Regex.IsMatch(item, pattern))
                         {
-                            // Keeps text from the name onward; the "^" is replaced literally, not
-                            // as an anchor, by String.Replace.
-                            _listSigValue.Add(Regex.Match(item, sigName.SignalName + ".+").Value.Replace(@"^", "\t\t"));
+                            // The "^" separators are replaced literally, not as anchors, by
+                            // String.Replace.
+                            _listSigValue.Add(Regex.Match(item, pattern).Value.Replace(@"^", "\t\t"));
                             isFind = true;
                             break;
                         }
