@@ -1,4 +1,5 @@
 using ApplicationWDemo.ZENTABEX.Common;
+using FendarenCommon;
 using WelreTia.Setting;
 using System;
 using System.IO.Ports;
@@ -62,12 +63,13 @@ namespace ApplicationWDemo.ZENTABEX
             // DeviceConnectionWindow.Ldcm or Lldcm.
             InitializeComponent();
             XmlSerializerHelper.Load(out SerialPortSet, AppDomain.CurrentDomain.BaseDirectory + "SerialPortSetting.xml");
-            if (SerialPortSet.DeviceType == "转RS485")
+            // With no saved file, or a saved type other than Ethernet, the RS485 panel shows.
+            if (SerialPortSet.DeviceType != "转以太网")
             {
                 _deviceType = HardwareTypes.NEODEVICE_CAEACT01B_RS485;
                 RS485Inter.Visibility = Visibility.Visible;
                 LANInter.Visibility = Visibility.Hidden;
-                Ldcm.DeviceTypevalue = SerialPortSet.DeviceType;
+                Ldcm.DeviceTypevalue = "转RS485";
                 Ldcm.SerialNumberValue = SerialPortSet.SerialNumber;
                 Ldcm.BaudRateValue = SerialPortSet.BaudRate;
                 Ldcm.NodeIDValue = SerialPortSet.NodeID;
@@ -79,13 +81,16 @@ namespace ApplicationWDemo.ZENTABEX
                 LANInter.Visibility = Visibility.Visible;
                 RS485Inter.Visibility = Visibility.Hidden;
                 Lldcm.DeviceTypevalue = SerialPortSet.DeviceType;
-                var SEG = SerialPortSet.LocalIP.Split('.');
-                if (SEG.Count() >= 4)
+                if (SerialPortSet.LocalIP != null)
                 {
-                    Lldcm.LocalIP1 = Int32.Parse(SEG[0]);
-                    Lldcm.LocalIP2 = Int32.Parse(SEG[1]);
-                    Lldcm.LocalIP3 = Int32.Parse(SEG[2]);
-                    Lldcm.LocalIP4 = Int32.Parse(SEG[3]);
+                    var SEG = SerialPortSet.LocalIP.Split('.');
+                    if (SEG.Count() >= 4)
+                    {
+                        Lldcm.LocalIP1 = Int32.Parse(SEG[0]);
+                        Lldcm.LocalIP2 = Int32.Parse(SEG[1]);
+                        Lldcm.LocalIP3 = Int32.Parse(SEG[2]);
+                        Lldcm.LocalIP4 = Int32.Parse(SEG[3]);
+                    }
                 }
                 Lldcm.PortNumber = SerialPortSet.PortNumber;
                 DataContext = Lldcm;
