@@ -1,44 +1,9 @@
-using System.Windows;
-using System.Windows.Controls;
-
 namespace WpfControls.SimpleMsg
 {
     /// <summary>
-    /// Settings of a VC02A CAN channel: name, bit rate, CAN FD data rate and terminal resistor.
+    /// Settings of a VC02A CAN channel: the same boxes as a VC01 CAN channel.
     /// </summary>
-    public partial class PortWind_VC02ACANControl : UserControl
+    public class PortWind_VC02ACANControl : PortWind_VC01CANControl
     {
-        public PortWind_VC02ACANControl()
-        {
-            InitializeComponent();
-        }
-
-        /// <summary>
-        /// The boxes follow the channel's open state; the CAN FD rate shows only where the
-        /// channel carries CAN FD.
-        /// </summary>
-        public void Init(bool bo, bool isCanFd)
-        {
-            SetEnabled(bo);
-            this.FdPanel.Visibility = isCanFd ? Visibility.Visible : Visibility.Collapsed;
-        }
-
-        private void SetEnabled(bool bo)
-        {
-            this.CanChannleDefin.IsEnabled = bo;
-            this.TB_CanBaud.IsEnabled = bo;
-            this.TB_CanFDBaud.IsEnabled = bo;
-            this.CanRes.IsEnabled = bo;
-        }
-
-        private void checkEnable_Checked(object sender, RoutedEventArgs e)
-        {
-            SetEnabled(true);
-        }
-
-        private void checkUnEnable_Checked(object sender, RoutedEventArgs e)
-        {
-            SetEnabled(false);
-        }
     }
 }

@@ -81,16 +81,13 @@ namespace ApplicationWDemo.ZENTABEX
                 LANInter.Visibility = Visibility.Visible;
                 RS485Inter.Visibility = Visibility.Hidden;
                 Lldcm.DeviceTypevalue = SerialPortSet.DeviceType;
-                if (SerialPortSet.LocalIP != null)
+                var SEG = SerialPortSet.LocalIP.Split('.');
+                if (SEG.Count() >= 4)
                 {
-                    var SEG = SerialPortSet.LocalIP.Split('.');
-                    if (SEG.Count() >= 4)
-                    {
-                        Lldcm.LocalIP1 = Int32.Parse(SEG[0]);
-                        Lldcm.LocalIP2 = Int32.Parse(SEG[1]);
-                        Lldcm.LocalIP3 = Int32.Parse(SEG[2]);
-                        Lldcm.LocalIP4 = Int32.Parse(SEG[3]);
-                    }
+                    Lldcm.LocalIP1 = Int32.Parse(SEG[0]);
+                    Lldcm.LocalIP2 = Int32.Parse(SEG[1]);
+                    Lldcm.LocalIP3 = Int32.Parse(SEG[2]);
+                    Lldcm.LocalIP4 = Int32.Parse(SEG[3]);
                 }
                 Lldcm.PortNumber = SerialPortSet.PortNumber;
                 DataContext = Lldcm;
