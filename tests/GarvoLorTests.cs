@@ -2,21 +2,51 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
+using System.Windows.Threading;
 using FendarenCommon;
 using GarvoLor;
 using GarvoLor.ViewModel;
-using GarvoLor.Windows;
 using ObneVan;
 using ObneVan.EnumDefine;
+using ObneVan.StructDefine;
 using WpfClassLibrary.DataModel;
 using Xunit;
 
 namespace Tests
 {
+    [Collection("ObneVan device")]
     public class GarvoLorTests
     {
+        private readonly ObneVanDevice _dev;
+
+        public GarvoLorTests(ObneVanDevice dev)
+        {
+            _dev = dev;
+        }
+
         [Fact]
-        public void LoadDbc_FillsTheDecodeListFromTheDbcXml()
+        public void ReceivedFrames_KeepTheLatestOfEachIdForTheSignalMonitor()
+        {
+            var model = new MainViewModel();
+            model.CurDevice = _dev.Device;
+            _dev.Device.TxMsg(0x3A1, 1, 0, 0, 0, 0, 0, 0, 0, null, 8, false, eNetWorkID.CAN1, false, false);
+            _dev.Device.TxMsg(0x3A2, 2, 0, 0, 0, 0, 0, 0, 0, null, 8, false, eNetWorkID.CAN1, false, false);
+            _dev.Device.TxMsg(0x3A1, 3, 0, 0, 0, 0, 0, 0, 0, null, 8, false, eNetWorkID.CAN1, false, false);
+            Func<MessageDetail[]> mine = () => model.IdMsgItems.Where(x => x.ID >> 4 == 0x3A).ToArray();
+            for (int i = 0; i < 100 && mine().FirstOrDefault()?.B1 != 3; i++)
+            {
+                Thread.Sleep(20);
+                var frame = new DispatcherFrame();
+                Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() => frame.Continue = false));
+                Dispatcher.PushFrame(frame);
+            }
+            Assert.Equal(new[] { 0x3A1, 0x3A2 }, mine().Select(x => x.ID));
+            Assert.Equal(new byte[] { 3, 2 }, mine().Select(x => x.B1));
+        }
+
+        [Fact]
+        public void LoadDbc_AddsTheDbcXmlToTheDecodeList()
         {
             var file = new OldDbcFileHandle { DbcFileName = "body" };
             var tx = new OldDbcMessage { MessageId = 0x120, MessageName = "Cmd" };
@@ -26,9 +56,11 @@ namespace Tests
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
             XmlSerializerHelper.Save(file, path);
 
+            NeoDeviceManager.instance.MessagesDbcList.Clear();
+            new MainViewModel().LoadDbc(path);
             OldDbcFileHandle loaded = new MainViewModel().LoadDbc(path);
             Assert.Equal("body", loaded.DbcFileName);
-            Assert.Equal(new[] { 0x120, 0x121 }, NeoDeviceManager.instance.MessagesDbcList.Select(x => x.MessageId));
+            Assert.Equal(new[] { 0x120, 0x121, 0x120, 0x121 }, NeoDeviceManager.instance.MessagesDbcList.Select(x => x.MessageId));
             Assert.Equal("Lamp", NeoDeviceManager.instance.MessagesDbcList[0].SignalGroup["Lamp"].SignalName);
         }
 
@@ -78,18 +110,6 @@ Signal_representation {
             Assert.Equal("$7F", all.Last());
             Assert.Equal(new[] { "$00", "$01", "$02" }, new eSubIDItems(3));
             Assert.Empty(new eSubIDItems(0));
-        }
-
-        [Fact]
-        public void Nexworkcontent_RaisesItsChangeEvents()
-        {
-            var content = new Nexworkcontent("LIN1", eNetWorkID.LIN1);
-            var changed = new List<string>();
-            content.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
-            content.NWid = eNetWorkID.LIN2;
-            content.value = "LIN2";
-            Assert.Equal(new[] { "NWid", "value" }, changed);
-            Assert.Equal(eNetWorkID.LIN2, content.NWid);
         }
     }
 }

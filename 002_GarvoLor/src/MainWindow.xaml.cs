@@ -31,6 +31,8 @@ namespace GarvoLor
             {
                 WelreTia.FireConfigMode.instance.initAll();
             }
+            // The devices are searched once as the window opens; 刷新设备 searches again.
+            ViewModelLocator.MainStatic.RefreshDeviceCommand.Execute(null);
         }
 
         private void DeviceSet_Click(object sender, RoutedEventArgs e)
@@ -107,11 +109,11 @@ namespace GarvoLor
             {
                 int index = _ldfCount + 1;
                 WelreTia.LdfFileHandle ldf = ViewModelLocator.MainStatic.LoadLdf(path, index);
-                ViewModelLocator.MainStatic.LoadSchedules(ldf, new[] { eNetWorkID.LIN1, eNetWorkID.LIN2, eNetWorkID.LIN3, eNetWorkID.LIN4 }[index - 1]);
                 PageViewer2 page = new PageViewer2 { MessageBelong = "LDF" + index };
+                page.LdfFileHandle = ldf;
                 var lins = ViewModelLocator.MainStatic.AisleList?.Select(x => x.AisleID).Where(x => x.ToString().StartsWith("LIN"));
                 page.EnabledLinNetList = new ObservableCollection<eNetWorkID>(lins ?? new eNetWorkID[0]);
-                page.LdfFileHandle = ldf;
+                ViewModelLocator.MainStatic.LoadSchedules(ldf, page.MessageNet);
                 AddTab(Path.GetFileNameWithoutExtension(path), page);
                 _ldfCount = index;
             }

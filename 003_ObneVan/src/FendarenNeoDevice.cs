@@ -62,6 +62,13 @@ namespace ObneVan
 
         public NeoDevice DeviceInfo { get { return _deviceInfo; } }
 
+        /// <summary>
+        /// The type and serial number of DeviceInfo, as properties the windows can bind to.
+        /// </summary>
+        public int DeviceType { get { return _deviceInfo.DeviceType; } }
+
+        public int SerialNumber { get { return _deviceInfo.SerialNumber; } }
+
         public bool OpenFlag { get { return _openFlag; } }
 
         /// <summary>

@@ -457,6 +457,18 @@ where childItem : DependencyObject
                 pagechanger_left.Visibility = Visibility.Hidden;
             }
         }
+        /// <summary>
+        /// The search box's table is one for all pages: it is set from this page's lists when
+        /// one of its search boxes is used.
+        /// </summary>
+        private void searchbox_GotFocus(object sender, RoutedEventArgs e)
+        {
+            MessageNameIdConverter.Fill(1, lbTxMessage.Items);
+            MessageNameIdConverter.Fill(2, lbRxMessage.Items);
+            MessageNameIdConverter.Fill(5, lbTxMessage7.Items);
+            MessageNameIdConverter.Fill(6, lbRxMessage8.Items);
+        }
+
         private void searchbox_KeyDown(object sender, KeyEventArgs e)
         {
             if (e.Key == Key.Enter)

@@ -82,7 +82,7 @@ namespace GarvoLor.ViewModel
             _dispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() =>
             {
                 MessageDetail old = IdMsgItems.FirstOrDefault(x => x.ID == msg.ID && x.Network == msg.Network);
-                if (old != null)
+                if (!ReferenceEquals(old, null))
                     IdMsgItems[IdMsgItems.IndexOf(old)] = msg;
                 else
                     IdMsgItems.Add(msg);
@@ -90,13 +90,13 @@ namespace GarvoLor.ViewModel
         }
 
         /// <summary>
-        /// Loads a DBC in its XML form; its messages decode the received CAN frames.
+        /// Loads a DBC in its XML form; its messages are added to those that decode the received
+        /// CAN frames.
         /// </summary>
         public OldDbcFileHandle LoadDbc(string path)
         {
             OldDbcFileHandle dbc;
             XmlSerializerHelper.Load(out dbc, path);
-            NeoDeviceManager.instance.MessagesDbcList.Clear();
             foreach (OldDbcMessage msg in dbc.TxMessageItems.Concat(dbc.RxMessageItems))
             {
                 NeoDeviceManager.instance.MessagesDbcList.Add(msg);
@@ -126,7 +126,8 @@ namespace GarvoLor.ViewModel
         }
 
         /// <summary>
-        /// The schedule tables of a loaded LDF, as the LIN schedule runs them on net.
+        /// The schedule tables of a loaded LDF, as the LIN schedule runs them on net; the frames the
+        /// product publishes (the LDF's Rx list) are scheduled as header only.
         /// </summary>
         public void LoadSchedules(LdfFileHandle ldf, eNetWorkID net)
         {
@@ -140,7 +141,7 @@ namespace GarvoLor.ViewModel
                     byte[] padding = (msg.PaddingValue ?? "").Split(' ').Where(x => x != "").Select(x => Convert.ToByte(x, 16)).Concat(new byte[8]).ToArray();
                     table.Add(new RenbeMex.MessageInfo
                     {
-                        ArbId = msg.MessageId, Dlc = (byte)msg.MessageSize, DelayTime = (int)slot.DelayMs, Net = net, IsLinFrame = true,
+                        ArbId = msg.MessageId, Dlc = (byte)msg.MessageSize, DelayTime = (int)slot.DelayMs, Net = net, IsLinFrame = true, IsnotSend = ldf.RxMessageItems.Contains(msg),
                         B0 = padding[0], B1 = padding[1], B2 = padding[2], B3 = padding[3], B4 = padding[4], B5 = padding[5], B6 = padding[6], B7 = padding[7],
                     });
                 }

@@ -20,6 +20,7 @@ namespace GarvoLor.Windows
             // BaseDirectory already ends with a separator, so appending "Csv\\" yields the export
             // folder beside the executable; Process.Start opens it in Explorer.
             string path = AppDomain.CurrentDomain.BaseDirectory+ "Csv\\";
+            System.IO.Directory.CreateDirectory(path);
             System.Diagnostics.Process.Start(path);
         }
     }

@@ -405,6 +405,8 @@ namespace RenbeMex.CustomLib
                 CustomProject customProject;
                 XmlSerializerHelper.Load(out customProject, path);
                 _pageName = customProject.PageName;
+                PageHeight = customProject.Page.PageHeight;
+                PageWidth = customProject.Page.PageWidth;
                 _canvas.MinHeight = customProject.Page.PageHeight;
                 _canvas.MinWidth = customProject.Page.PageWidth;
                 _canvas.Children.Clear();
