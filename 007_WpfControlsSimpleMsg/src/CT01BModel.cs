@@ -1180,10 +1180,9 @@ namespace WpfControls.SimpleMsg
         {
             try
             {
-                // Exists resolves the relative path from the current directory, while the open
-                // below uses the application base directory. The image shows only when both find
-                // the file. A missing file leaves the previous image in place.
-                if (System.IO.File.Exists(fff))
+                // The file is looked for and opened under the application base directory. A
+                // missing file leaves the previous image in place.
+                if (System.IO.File.Exists(AppDomain.CurrentDomain.BaseDirectory + fff))
                 {
                     BitmapImage image_bm = new BitmapImage();
                     using (System.IO.FileStream fs = System.IO.File.OpenRead(AppDomain.CurrentDomain.BaseDirectory + fff))

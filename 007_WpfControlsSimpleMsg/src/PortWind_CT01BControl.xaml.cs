@@ -53,6 +53,12 @@ namespace WpfControls.SimpleMsg
         private void IsTimerSendCheckBox_Checked(object sender, RoutedEventArgs e)
         {
             var bo = this.ctm.IsTimerSend;
+            this.ctm.ThreadsFunc2();
+        }
+
+        private void IsTimerSendCheckBox_Unchecked(object sender, RoutedEventArgs e)
+        {
+            this.ctm.ThreadAbout2();
         }
 
         void FilterMes_Unloaded(object sender, RoutedEventArgs e)

@@ -9,12 +9,9 @@ namespace WpfControls.SimpleMsg
     /// </summary>
     public partial class PortWind_VS01IICControl : UserControl
     {
-        private readonly FendarenNeoDevice curDevice;
-
         public PortWind_VS01IICControl(FendarenNeoDevice cd)
         {
             InitializeComponent();
-            curDevice = cd;
         }
 
         private void checkEnable_Checked(object sender, RoutedEventArgs e)

@@ -6,8 +6,10 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO.Ports;
 using System.Linq;
 using System.Runtime.InteropServices;
+using System.Text.RegularExpressions;
 using System.Threading;
 
 #if OBNEVAN
@@ -43,9 +45,14 @@ namespace WelreTia
         private readonly Stopwatch _clock = new Stopwatch();
         private bool _open;
 
+        /// <summary>
+        /// Reports the device on the first COM port of this machine (its serial number is the port
+        /// number, which the device layers show as "COM" + number), or on COM1 where there is none.
+        /// </summary>
         public int icsneoFindNeoDevices(uint DeviceTypes, ref NeoDevice[] pNeoDevice, ref int pNumDevices)
         {
-            pNeoDevice[0] = new NeoDevice { DeviceType = DeviceType, SerialNumber = 1, NumberOfClients = 2 };
+            string port = SerialPort.GetPortNames().FirstOrDefault(x => Regex.IsMatch(x, "^COM[0-9]+$"));
+            pNeoDevice[0] = new NeoDevice { DeviceType = DeviceType, SerialNumber = port == null ? 1 : int.Parse(port.Substring(3)), NumberOfClients = 2 };
             pNumDevices = 1;
             return 1;
         }
