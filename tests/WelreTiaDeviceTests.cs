@@ -131,5 +131,27 @@ namespace Tests
                 NeoDeviceManager.instance.StopPeriodMessage(0x7E8);
             }
         }
+
+        [Fact]
+        public void TxDiagMessage_MatchesAMultiFrameReplyFrameByFrame()
+        {
+            var ctl = new FireTRControl();
+            Assert.Equal(0, ctl.Init());
+            // The ECU: its first frame answers the read request, its consecutive frame the flow control.
+            Action<byte[]> answer = d => _dev.Device.TxMessages(new icsSpyMessage { ArbIDOrHeader = 0x7E8, NumberBytesData = 8,
+                Data1 = d[0], Data2 = d[1], Data3 = d[2], Data4 = d[3], Data5 = d[4], Data6 = d[5], Data7 = d[6], Data8 = d[7] }, 1, false, eNetWorkID.CAN1);
+            var ecu = new Thread(() =>
+            {
+                SpinWait.SpinUntil(() => _dev.Received(x => x.ArbId == "7E0" && x.DataBytes.StartsWith("03 22 F1 90")).Any(), 3000);
+                answer(new byte[] { 0x10, 0x0A, 0x62, 0xF1, 0x90, 0x41, 0x42, 0x43 });
+                SpinWait.SpinUntil(() => _dev.Received(x => x.ArbId == "7E0" && x.DataBytes.StartsWith("30")).Any(), 3000);
+                answer(new byte[] { 0x21, 0x44, 0x45, 0x46, 0x47, 0, 0, 0 });
+            });
+            ecu.Start();
+            FireMessage request = ctl.OperationMes("0x7E0 03 22 F1 90", true, out string er);
+            Assert.Equal(0, ctl.TxDiagMessage(request, "7E8", "0A 62 F1 90 41 42 43 44 45 46 47"));
+            ecu.Join();
+            Assert.Equal(new[] { "10 0A 62 F1 90 41 42 43", "21 44 45 46 47 00 00 00" }, ctl.ResdMessageList.Select(x => x.DataBytes));
+        }
     }
 }

@@ -176,8 +176,10 @@ namespace WelreTia
             if (netstr == null) return null;
             string fill = UnlockIsPadding ? (_toolSetting.FillByte ?? "00") : "";
             cd.CurDevice.SetSingleRxInfo(RxId, "^.. 67 " + UnlockLevel.ToString("X2"), "");
+            bool fillto8 = cd.CurDevice.isFillto8bytes;
             cd.CurDevice.isFillto8bytes = UnlockIsPadding;
             cd.CurDevice.TxMsgString(PhyId, "02 27 " + UnlockLevel.ToString("X2"), fill, false, true, true, netstr);
+            cd.CurDevice.isFillto8bytes = fillto8;
             if (!cd.CurDevice.WaitForFrameRx(2000)) return null;
             MessageDetail reply;
             lock (cd.StartMsgItems)

@@ -249,8 +249,8 @@ namespace WelreTia
                                     }
                                     break;
                                 case 2:
-                                    // An empty pattern list counts as matched at the next frame
-                                    // from Rx_ID.
+                                    // The reply is matched when its last pattern is; a list given
+                                    // empty counts as matched at the first frame from Rx_ID.
                                     if (Rx_Data_m.FirstOrDefault() == null)
                                     {
                                         IsMatch = true;
@@ -262,6 +262,7 @@ namespace WelreTia
                                         {
                                             ResdMessageList.Add(item.DeepCopy());
                                             Rx_Data_m.Remove(reipc);
+                                            IsMatch = Rx_Data_m.Count == 0;
                                         }
                                     }
                                     break;

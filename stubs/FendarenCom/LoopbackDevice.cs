@@ -237,7 +237,8 @@ namespace WelreTia
 
         /// <summary>
         /// Plays the table in slot order until stopped: each slot's frame (its data, or only the
-        /// header for an id without data or switched off) after the slot's delay.
+        /// header for an id without data or switched off) after the slot's delay; an empty table
+        /// plays nothing and waits.
         /// </summary>
         public int icsneoSetLinScheduleStart(byte net)
         {
@@ -248,6 +249,7 @@ namespace WelreTia
             {
                 while (s.Running)
                 {
+                    if (s.Slots.Count == 0) Thread.Sleep(10);
                     foreach (var slot in s.Slots.ToList())
                     {
                         if (!s.Running) break;

@@ -1,6 +1,7 @@
 // Stand-in for the FendarenCom driver of the VC01 adapter, which is not here (see
-// stubs/FendarenCom/LoopbackDevice.cs): the virtual loopback device, with the adapter's settings
-// kept as they are set.
+// stubs/FendarenCom/LoopbackDevice.cs): the virtual loopback device. Baud rate and bus-off calls
+// are taken and do nothing (the loopback has no bus); time spans and terminal resistors are kept
+// as they are set.
 using System.Collections.Generic;
 using WelreTia.EnumDefine;
 
