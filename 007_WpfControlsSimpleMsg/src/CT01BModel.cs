@@ -1138,6 +1138,8 @@ namespace WpfControls.SimpleMsg
                     }
                 }
             });
+            // A background thread, so the timed send ends with the program.
+            th2.IsBackground = true;
             th2.Start();
         }
 
