@@ -419,7 +419,7 @@ namespace WpfControls.SimpleMsg
         /// </summary>
         public ObservableCollection<string> ZCanDefined = new ObservableCollection<string>() {"Baud_20K", "Baud_33333", "Baud_50K", "Baud_62500", "Baud_83333", "Baud_100K", "Baud_125K", "Baud_250K", "Baud_500K", "Baud_800K", "Baud_1M", "UNDEFINED"};
         public Dictionary<string, int> ZCanDefinedDic = new Dictionary<string, int>() {
-            {"Baud_20K",20000 },{"Baud_33333",33333 },{"Baud_50K",50000 },{"Baud_62500",62500 },{ "Baud_83333", 83333 },{ "Baud_125K",125000 },{ "Baud_250K",250000 },{ "Baud_500K",500000 },{ "Baud_800K",800000 },{ "Baud_1M",1000000 },{ "UNDEFINED",0 }
+            {"Baud_20K",20000 },{"Baud_33333",33333 },{"Baud_50K",50000 },{"Baud_62500",62500 },{ "Baud_83333", 83333 },{ "Baud_100K",100000 },{ "Baud_125K",125000 },{ "Baud_250K",250000 },{ "Baud_500K",500000 },{ "Baud_800K",800000 },{ "Baud_1M",1000000 },{ "UNDEFINED",0 }
         };
         
 
