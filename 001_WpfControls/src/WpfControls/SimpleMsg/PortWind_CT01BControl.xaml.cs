@@ -102,18 +102,18 @@ namespace WpfControls.SimpleMsg
         /// </summary>
         ~PortWind_CT01BControl()
         {
-            // Runs on the finalizer thread. It stops the threads of whatever model the static
-            // field holds at that moment, which may belong to a newer instance.
+            // Runs on the finalizer thread. It stops the threads of the model the static field
+            // holds only while that model still belongs to this instance.
             switch (ThisDeviceType)
             {
                 case Common.HardwareTypes.NEODEVICE_CAEACT01B:
-                    ctm.ThreadAbout();
+                    if (object.ReferenceEquals(ctm.pwid, this)) ctm.ThreadAbout();
                     break;
                 case Common.HardwareTypes.NEODEVICE_CAEACT01B_RS485:
-                    ctrsm.ThreadAbout();
+                    if (object.ReferenceEquals(ctrsm.pwid, this)) ctrsm.ThreadAbout();
                     break;
                 case Common.HardwareTypes.NEODEVICE_CAEACT01B_LAN:
-                    ctlanm.ThreadAbout();
+                    if (object.ReferenceEquals(ctlanm.pwid, this)) ctlanm.ThreadAbout();
                     break;
                 default:
                     break;
