@@ -7,6 +7,11 @@ namespace GarvoLor
 {
     public class HexSpaceTextBox : HexTextBox
     {
+        public HexSpaceTextBox()
+        {
+            // The base filter has already rejected a space, so this one also takes handled input.
+            AddHandler(PreviewTextInputEvent, new TextCompositionEventHandler(OnPreviewTextInput), true);
+        }
         /// <summary>
         /// Rejects the whole input chunk if any character is not a hex digit or a space. Empty text
         /// is rejected as well.
