@@ -110,7 +110,7 @@ namespace RenbeMex.Classes
                     // Each frame is followed by the DelayTime of that same item. The last frame
                     // gets no delay. So 3 frames queue as frame, delay, frame, delay, frame, which
                     // is 5 work items.
-                    Device.PushTxWork(new TxWorkArg(item.ArbId, item.B0, item.B1, item.B2, item.B3, item.B4, item.B5, item.B6, item.B7, item.MoreByte, 8, false,
+                    Device.PushTxWork(new TxWorkArg(item.ArbId, item.B0, item.B1, item.B2, item.B3, item.B4, item.B5, item.B6, item.B7, item.MoreByte, item.Dlc, false,
                         EnumDefine.eNetWorkID.NET_LIN, item.IsCanFD, item.FdSwitch));
                     if (index != MessageCol.Count - 1)
                     {
@@ -173,8 +173,7 @@ namespace RenbeMex.Classes
                 int i = 0;
                 foreach (var item in MessageCol)
                 {
-                    // This builds the same queue as OnStartPeriod, but it passes each item's Dlc
-                    // as the length. All frames are queued on NET_LIN.
+                    // This builds the same queue as OnStartPeriod. All frames are queued on NET_LIN.
                     Device.PushTxWork(new TxWorkArg(item.ArbId, item.B0, item.B1, item.B2, item.B3, item.B4, item.B5, item.B6, item.B7, item.MoreByte, item.Dlc, false, EnumDefine.eNetWorkID.NET_LIN, item.IsCanFD,item.FdSwitch));
                     if (i != MessageCol.Count - 1) //最后一个元素不需要延时
                     {
