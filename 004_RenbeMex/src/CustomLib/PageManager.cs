@@ -222,13 +222,19 @@ namespace RenbeMex.CustomLib
         }
 
         /// <summary>
-        /// An unnamed control gets "Control" plus the current child count; with 3 children it
-        /// becomes "Control3". The control is then registered in the canvas name scope, which is
+        /// An unnamed control gets "Control" plus the current child count, counting up past names
+        /// already registered; with 3 children and no "Control3" registered it becomes "Control3".
+        /// The control is then registered in the canvas name scope, which is
         /// what the script methods look names up in.
         /// </summary>
         public PageManager BindControl(FrameworkElement control, double top, double left)
         {
-            if (control.Name.Length == 0) control.Name = "Control" + _canvas.Children.Count;
+            if (control.Name.Length == 0)
+            {
+                var index = _canvas.Children.Count;
+                while (_canvas.FindName("Control" + index) != null) index++;
+                control.Name = "Control" + index;
+            }
             control.PreviewMouseLeftButtonDown += ControlMouseDown;
             control.PreviewMouseLeftButtonUp += ControlMouseUp;
             control.PreviewMouseRightButtonDown += ControlRightMouseDown;
@@ -754,7 +760,8 @@ namespace RenbeMex.CustomLib
                 {
                     // Items must be ComboBoxItem elements; the string form of the selected item's
                     // Content is returned.
-                    selected = ((control as ComboBox).SelectedItem as ComboBoxItem).Content.ToString();
+                    var item = (control as ComboBox).SelectedItem as ComboBoxItem;
+                    if (item != null) selected = item.Content.ToString();
                 }
             }));
             return selected;
