@@ -96,6 +96,7 @@ namespace RenbeMex
             {
                 if (textBox1.IsFocused)
                 {
+                    find_flag = false;
                     // The typed text is upper-cased before the exact comparison, so only
                     // upper-case table entries can match. The first matching group wins, and its
                     // key goes into TxRx_find_flag.
@@ -129,7 +130,7 @@ namespace RenbeMex
                 else
                 {
                     // After a match the watermark replaces the typed name. find_flag stays true
-                    // until the next focus.
+                    // until the next focus or search.
                     this.textBox1.Text = this.Watermark;
                     this.IsErrorShowBorder.Visibility = Visibility.Hidden;
                 }
