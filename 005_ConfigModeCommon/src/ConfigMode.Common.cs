@@ -6,7 +6,7 @@ namespace ConfigMode.Common {
 	public partial class ExcelEdit {
 		public void InsertPictures( string r, string ws, string Filename ) {
 			// This lookup sits outside the try, so a missing sheet still throws.
-			Range rng = ( (_Worksheet) GetSheet( ws ) )[ r, r ] as Range;
+			Range rng = ( (_Worksheet) GetSheet( ws ) ).Range[ r, r ] as Range;
 			try {
 				var Left = (float) Convert.ToSingle( rng.Left );
 				var Top = (float) Convert.ToSingle( rng.Top );
