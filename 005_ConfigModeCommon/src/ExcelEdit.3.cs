@@ -132,10 +132,10 @@ namespace ConfigMode.Common
         public void ExcelWrapText(int SheetNumber, string range)
         {
             Microsoft.Office.Interop.Excel._Worksheet worksheet = this.wb.Worksheets[SheetNumber];
-            // Goes through dynamic because the value returned by Style is untyped in the interop
-            // signature. Setting WrapText on a style changes every cell that uses that style.
+            // Sets WrapText on the range itself, so only these cells change and the shared style
+            // is left as it is.
             dynamic cells = worksheet.Range[range, range];
-            cells.Style.WrapText = true;
+            cells.WrapText = true;
         }
 
         public void DeleteRow(int SheetNumber, int Row, int Count = 1)
@@ -155,7 +155,7 @@ namespace ConfigMode.Common
         public void AddColumn(int SheetNumber, int Column, int Count = 1)
         {
             Microsoft.Office.Interop.Excel._Worksheet worksheet = this.wb.Worksheets[SheetNumber];
-            Range range = worksheet.Columns[Column.ToString() + ":" + (Column + Count - 1).ToString(), Type.Missing];
+            Range range = worksheet.Columns[this.ToName(Column) + ":" + this.ToName(Column + Count - 1), Type.Missing];
             range.Insert(XlDirection.xlDown, Missing.Value);
         }
 
