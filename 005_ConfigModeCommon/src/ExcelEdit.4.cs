@@ -24,7 +24,7 @@ namespace ConfigMode.Common
             // The whole source sheet goes to the clipboard, and the Paste below reads from it, so
             // these steps must stay in this order.
             Range.Copy(Type.Missing);//拷贝
-            Range.PasteSpecial(XlPasteType.xlPasteColumnWidths, XlPasteSpecialOperation.xlPasteSpecialOperationNone, Type.Missing, Type.Missing);//设置列宽
+            excel_dest_Sheet.Cells.PasteSpecial(XlPasteType.xlPasteColumnWidths, XlPasteSpecialOperation.xlPasteSpecialOperationNone, Type.Missing, Type.Missing);//设置列宽
             excel_dest_Sheet.Paste(excel_dest_Sheet.Range["A1", Type.Missing], Type.Missing);//拷贝数据
         }
 
@@ -68,11 +68,11 @@ namespace ConfigMode.Common
             // Insert(2, ...) puts the name third, just after the second entry.
             if (DestSheetNumber == ListSheetName.Count)
             {
-                ListSheetName.Add(wb.Sheets[DestSheetNumber].Name);
+                ListSheetName.Add(wb.Sheets[DestSheetNumber + 1].Name);
             }
             else
             {
-                ListSheetName.Insert(DestSheetNumber, wb.Sheets[DestSheetNumber].Name);
+                ListSheetName.Insert(DestSheetNumber, wb.Sheets[DestSheetNumber + 1].Name);
             }
             app.DisplayAlerts = true;
         }
