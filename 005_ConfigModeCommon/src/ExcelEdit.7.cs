@@ -185,7 +185,7 @@ namespace ConfigMode.Common
                 {
                     // Find wraps around the range. When the current match equals a cell already
                     // collected, the search has come back to its start, so the list is complete.
-                    for (int j = 0; j < i; j++)
+                    for (int j = 0; j < result.Count; j++)
                     {
                         if (result[j].Column == Found_Range.Column && result[j].Row == Found_Range.Row)
                         {
