@@ -45,9 +45,9 @@ namespace ConfigMode.Common
                     object[] o1 = new object[row];
                     for (int i = 0; i < oo.GetLength(0); i++)//GetLength(0)表示行数
                     {
-                        // Copies cells 1 to row-1 of row i+1 into o1, leaving o1[0] null. Only
-                        // those copied cells decide whether the row counts as empty.
-                        for (int j = 1; j < row; j++) o1[j] = oo[i + 1, j];
+                        // Copies cells 1 to row of row i+1 into o1. All of those copied cells
+                        // decide whether the row counts as empty.
+                        for (int j = 1; j <= row; j++) o1[j - 1] = oo[i + 1, j];
                         // rows is reset to 0 after every non-empty row, so this ends the read
                         // right after the first empty row.
                         if (rows == 1) break;//判断是否空行
@@ -92,7 +92,9 @@ namespace ConfigMode.Common
                 int a = AnzahlSpalten(Ablaufende) - AnzahlSpalten(LiedEndet) + 1;
                 if (a == 0) return li;
                 range = objSheet.Cells.Range[LiedEndet, Ablaufende];
-                object __object2 = (object[,])range.Value2;
+                object v = range.Value2;
+                if (range.Count == 1) { li.Add(v == null ? "" : v.ToString()); return li; }
+                object __object2 = (object[,])v;
                 for (int i = 0; i < a; i++)
                 {
                     if (((object[,])__object2)[i + 1, 1] != null) li.Add(((object[,])__object2)[i + 1, 1].ToString());
@@ -393,7 +395,7 @@ namespace ConfigMode.Common
             // Regex.Replace changes every occurrence of the matched text in the value, not only
             // the first.
             value = Regex.Replace(value, string.Format(@"({0})", r), @"$" + r);
-            return Regex.Replace(value, string.Format(@"({0})", c), @"$" + c);
+            return Regex.Replace(value, string.Format(@"({0})", c), @"$$" + c);
         }
         public string AcquireValidString(int SheetNumber, string value)
         {
