@@ -37,15 +37,15 @@ namespace ConfigMode.Common
         }
         public void Create()
         {
-            // This replaces app and wbs with a new application object, which is not made hidden
-            // and keeps its alerts.
-            app = new Excel.Application();
+            // This reuses the application from the constructor, which is hidden and shows no
+            // alerts.
+            if (app == null) app = new Excel.Application();
             wbs = app.Workbooks;
             wb = wbs.Add(true);
         }
         public void Create(string name)
         {
-            app = new Excel.Application();
+            if (app == null) app = new Excel.Application();
             wbs = app.Workbooks;
             wb = wbs.Add(true);
             ws = wb.Sheets[1];
@@ -75,11 +75,12 @@ namespace ConfigMode.Common
         public void DelSheet(string SheetName)
         {
             // Alerts are turned off so Delete does not stop for a confirmation dialog. Afterwards
-            // they are set to true, not back to the value the constructor set.
+            // they are set back to their previous value.
+            bool alerts = app.DisplayAlerts;
             app.DisplayAlerts = false;
             Excel.Worksheet ws1 = (Excel.Worksheet)wb.Worksheets[SheetName];
             ws1.Delete();
-            app.DisplayAlerts = true;
+            app.DisplayAlerts = alerts;
             ReadSheet(false, 1);
         }
         public Excel.Worksheet ReNameSheet(string OldSheetName, string NewSheetName)
@@ -167,9 +168,9 @@ namespace ConfigMode.Common
             // x is the row and y the column, so the address is built as column letters followed by
             // the row number.
             string position = ToName(y) + x.ToString();
-            // The string cast needs Value2 to be a string or null; a cell holding a number yields
-            // a double, and the cast would throw.
-            value = (string)((Excel._Worksheet)GetSheet(ws)).get_Range(position, System.Reflection.Missing.Value).Value2;
+            // Value2 may be a string, a double or null; it is turned into its text, or null for an
+            // empty cell.
+            value = ((object)((Excel._Worksheet)GetSheet(ws)).get_Range(position, System.Reflection.Missing.Value).Value2)?.ToString();
             return value;
         }
     }
