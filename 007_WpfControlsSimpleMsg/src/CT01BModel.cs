@@ -651,6 +651,7 @@ namespace WpfControls.SimpleMsg
             try
             {
                 this.curDevice.caeact01brxValuesClear();
+                this.ListLog.Clear();
                 this.Log = "";
             }
             catch (Exception ex)
