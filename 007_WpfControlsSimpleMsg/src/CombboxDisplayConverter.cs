@@ -12,6 +12,7 @@ namespace WpfControls.SimpleMsg
         /// </summary>
         public object Convert(object value, Type targetType, Object parameter, System.Globalization.CultureInfo culture)
         {
+            if (value == null) return "";
             string type = value.GetType().ToString();
             // This matches on the runtime type name text, not on the type itself.
             if (type.Contains("FendarenNeoDevice"))
