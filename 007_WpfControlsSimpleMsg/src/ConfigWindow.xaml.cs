@@ -446,7 +446,7 @@ namespace WpfControls.SimpleMsg
                             FendarenMessageBox.Instance.Show(this, "请选择主机厂、项目和产品");
                             break;
                         }
-                        if (IsSharedFolders)
+                        if (IsSharedFolders && HostPlantNameFilePath != ConfigMode.ConfigMain.Config_Path)
                         {
                             // The chosen product folder is copied from the share to the same
                             // relative path under the local Config_Path.
