@@ -445,8 +445,8 @@ namespace WpfControls.SimpleMsg
         {
             foreach (var child in Children)
             {
-                child.IsChecked = IsChecked;
-                child.SetChildrenChecked(IsChecked);
+                child.IsChecked = isChecked;
+                child.SetChildrenChecked(isChecked);
             }
         }
         /// <summary>
