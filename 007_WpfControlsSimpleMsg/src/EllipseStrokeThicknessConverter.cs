@@ -14,9 +14,9 @@ namespace WpfControls.SimpleMsg
             bool ele = (bool)value;
             if (ele)
             {
-                return 1;
+                return 1.0;
             }
-            else { return 0; }
+            else { return 0.0; }
         }
         public object ConvertBack(object value, Type targetType, Object parameter, System.Globalization.CultureInfo culture)
         {
