@@ -30,8 +30,20 @@ namespace WpfControls.SimpleMsg
             // Expects space-separated hex bytes, e.g. "01 A0 FF" sends 0x01, 0xA0, 0xFF. Repeated
             // spaces are ignored.
             String[] strarr = textcont.Text.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-            // A token that is not a hex byte throws here, so nothing is sent.
-            byte[] array = Array.ConvertAll(strarr, x => Convert.ToByte(x, 16));
+            // A token that is not a hex byte is rejected here, so nothing is sent.
+            byte[] array;
+            try
+            {
+                array = Array.ConvertAll(strarr, x => Convert.ToByte(x, 16));
+            }
+            catch (FormatException)
+            {
+                return;
+            }
+            catch (OverflowException)
+            {
+                return;
+            }
             ctm.curDevice.caeact01bTx(array, true);
         }
     }
