@@ -105,7 +105,7 @@ namespace WpfControls.SimpleMsg
                 {
                     // Shrinking removes from the end, e.g. 5 to 3 removes index 4 then 3, so
                     // CurrentIndex still equals position.
-                    for (int i = cNum; i > tNum; i--)
+                    for (int i = cNum; i > tNum && i > 0; i--)
                     {
                         frametx.MessageCol.RemoveAt(i - 1);
                     }
