@@ -15,12 +15,13 @@ namespace ExceptionRecords
         /// <param name="e">错误信息</param>
         public static void RecordException(Exception e = null)
         {
-            // Failures such as a missing Log folder or a locked file are swallowed, so logging
+            // Failures such as a locked file are swallowed, so logging
             // never throws.
             try
             {
                 //在应用程序目录中建立用于保存出错信息的文件
                 string strDebug = AppDomain.CurrentDomain.BaseDirectory + "Log\\exceptionLog.log";
+                Directory.CreateDirectory(Path.GetDirectoryName(strDebug));
                 // Appends to the file; Encoding.Default is the machine's ANSI code page.
                 using (StreamWriter writer = new StreamWriter(strDebug, true, Encoding.Default))
                 {
