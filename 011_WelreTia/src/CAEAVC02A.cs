@@ -938,22 +938,28 @@ namespace WelreTia
         {
 
             _issending = true;
-            lock (_listMsgPenddingSend)
+            try
             {
-                if (_listMsgPenddingSend.Count > 0)
+                lock (_listMsgPenddingSend)
                 {
-
-                    List<byte> sendbytelistlist = new List<byte>();
-                    foreach (var itemlist in _listMsgPenddingSend)
+                    if (_listMsgPenddingSend.Count > 0)
                     {
-                        sendbytelistlist.AddRange(itemlist);
+
+                        List<byte> sendbytelistlist = new List<byte>();
+                        foreach (var itemlist in _listMsgPenddingSend)
+                        {
+                            sendbytelistlist.AddRange(itemlist);
+                        }
+                        byte[] sendbytes = sendbytelistlist.ToArray();
+                        Sp.Write(sendbytes, 0, sendbytes.Length);
+                        _listMsgPenddingSend.Clear();
                     }
-                    byte[] sendbytes = sendbytelistlist.ToArray();
-                    Sp.Write(sendbytes, 0, sendbytes.Length);
-                    _listMsgPenddingSend.Clear();
                 }
             }
-            _issending = false;
+            finally
+            {
+                _issending = false;
+            }
         }
         /// <summary>
         /// The loop ends on its own once the port closes. It runs as a background thread so it does
@@ -968,7 +974,11 @@ namespace WelreTia
                     Thread.Sleep(1);
                     if (!_issending)
                     {
-                        _funcSendMessage();
+                        try
+                        {
+                            _funcSendMessage();
+                        }
+                        catch { }
                     }
                 }
 
