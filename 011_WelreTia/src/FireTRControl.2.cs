@@ -292,7 +292,7 @@ namespace WelreTia
                             ResdMessageList.Add(item.DeepCopy());
                         }
 
-                        if (Rx_Data == null)
+                        else if (Rx_Data == null)
                         {
                             ResdMessageList.Add(item.DeepCopy());
                             _strt = true;
@@ -337,6 +337,8 @@ namespace WelreTia
                                             {
                                                 ResdMessageList.Add(item.DeepCopy());
                                                 Rx_Data_m.Remove(forStr);
+                                                if (Rx_Data_m.Count == 0)
+                                                    _strt = true;
                                             }
                                         }
                                     }
@@ -588,9 +590,9 @@ namespace WelreTia
 
                 if (TruDataLen >= 8 && IsDiag)  //------increase multiple frames
                 {
-                    // Frames whose first byte matches "30" or "32", such as flow-control frames,
-                    // stay single even with a length of 8 or more.
-                    if ((TruDataLen == 8) && Regex.IsMatch(Data.Split(' ')[1], "30|32")) //The diag does not increase the multi-frame
+                    // Frames of 8 data bytes whose first byte matches "30" or "32", such as
+                    // flow-control frames, stay single.
+                    if ((Data.Split(' ').Count() == 9) && Regex.IsMatch(Data.Split(' ')[1], "30|32")) //The diag does not increase the multi-frame
                     {
                     }
                     else
