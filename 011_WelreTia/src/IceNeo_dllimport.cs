@@ -247,9 +247,9 @@ namespace WelreTia
             }
             else
             {
-                // Any type other than 2, 1024, 2048 and 4194305 reaches no driver, and hObject
-                // stays as the caller passed it. The 1 returned here comes from no device.
-                return 1;
+                // Any type other than 2, 1024, 2048 and 4194305 is opened through icsneo40.dll,
+                // which the other calls also use for such types.
+                return icsneo.icsneoOpenNeoDevice(ref pNeoDevice, ref hObject, ref bNetworkIDs, 1, 0);
             }
         }
 
