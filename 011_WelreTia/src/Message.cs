@@ -60,7 +60,7 @@ namespace WelreTia
 
                 // Matches a frame header "name : id, publisher, length {...}", where the length is
                 // a single digit from 0 to 8.
-                MatchCollection MstItems = Regex.Matches(text, @".+:\s{0,}0{0,1}x{0,1}X{0,1}\d+,\s{0,}.+\s{0,},\s{0,}[0-8]\s{0,}\{[\s\S]*?\}" );
+                MatchCollection MstItems = Regex.Matches(text, @".+:\s{0,}0{0,1}x{0,1}X{0,1}[0-9A-Fa-f]+,\s{0,}.+\s{0,},\s{0,}[0-8]\s{0,}\{[\s\S]*?\}" );
                 Match MstSignalRep = Regex.Match(text, @"Signal_representation\s\{[\s\S]*?\}");
 
 
@@ -70,7 +70,7 @@ namespace WelreTia
                     SignalValueString.Clear();
                     Item = new LdfMessage();
 
-                    string s = Regex.Match((MstItem as Match).Value, @".+:\s{0,}0{0,1}x{0,1}X{0,1}\d+,\s{0,}.+\s{0,},\s{0,}[0-8]\s{0,}").Value.Replace("\t", "");
+                    string s = Regex.Match((MstItem as Match).Value, @".+:\s{0,}0{0,1}x{0,1}X{0,1}[0-9A-Fa-f]+,\s{0,}.+\s{0,},\s{0,}[0-8]\s{0,}").Value.Replace("\t", "");
 
                     Item.MessageName = s.Split(':')[0].Trim();
 
@@ -135,7 +135,7 @@ namespace WelreTia
 
                             if (CoeffFactersensitive[0].Trim() == "logical_value")
                             {
-                                SignalValueItem = new DbcSignalValueItem(CoeffFactersensitive[2], Convert.ToInt32(CoeffFactersensitive[1]));
+                                SignalValueItem = new DbcSignalValueItem(CoeffFactersensitive[2], CoeffFactersensitive[1].Trim().StartsWith("0x", StringComparison.OrdinalIgnoreCase) ? Convert.ToInt32(CoeffFactersensitive[1].Trim(), 16) : Convert.ToInt32(CoeffFactersensitive[1]));
                                 MsgItems[Item.MessageId].SignalGroup[SignalName].ValueItems.Add(SignalValueItem);
                             }
                             else if (CoeffFactersensitive[0].Trim() == "physical_value")
@@ -281,16 +281,16 @@ namespace WelreTia
 
         public void LoadLdfSchedule(Dictionary<int, LdfMessage> msgitems, string ScheduleString)
         {
-            // An entry such as "Frame1 delay 10 ms" loses "ms" and is split on "delay", giving the
-            // frame name "Frame1" and a delay of 10.
-            string[] Content = ScheduleString.Replace("\r","").Replace("\n", "").Replace("\t","").Replace("ms", "").Split(';');
+            // An entry such as "Frame1 delay 10 ms" is split on "delay", giving the frame name
+            // "Frame1" and, once "ms" is removed from the delay part, a delay of 10.
+            string[] Content = ScheduleString.Replace("\r","").Replace("\n", "").Replace("\t","").Split(';');
             foreach (var s in Content)
             {
 
                 if (s.Trim() == "") continue;
                 string[] Into = Regex.Split(s, @"delay");
 
-                ScheMsgItems.Add(new ScheMsg(Into[0].Trim(), Into[1].Trim()));
+                ScheMsgItems.Add(new ScheMsg(Into[0].Trim(), Into[1].Replace("ms", "").Trim()));
             }
         }
         
