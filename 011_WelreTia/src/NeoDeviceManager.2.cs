@@ -214,7 +214,10 @@ namespace WelreTia
                     // freed, so no further tick can hand the device a pointer to released memory.
                     _periodMessageTimerDic[ArbIDOrHeader].Dispose();
                     _periodMessageTimerDic.Remove(ArbIDOrHeader);
-                    _periodMessageDic.Remove(ArbIDOrHeader);
+                    lock (_periodMessageDic)
+                    {
+                        _periodMessageDic.Remove(ArbIDOrHeader);
+                    }
                     _periodLinMessageDic.Remove(ArbIDOrHeader);
                     // Both handle dictionaries are checked, because only frames longer than 8
                     // bytes ever get a data handle.
@@ -410,6 +413,7 @@ namespace WelreTia
             icsSpyMessage TransmitMessage = new icsSpyMessage();
             TransmitMessage.ArbIDOrHeader = ArbIDOrHeader;
 
+            GCHandle oldDataHandle = default(GCHandle);
             if (Islintype == false && Iscanfd == true)
             {
                 // Maps a requested payload length to the CAN FD frame size that carries it,
@@ -471,11 +475,11 @@ namespace WelreTia
                 var gcHandleWay = GCHandle.Alloc(DataArry, GCHandleType.Pinned);
 
                 TransmitMessage.iExtraDataPtr = gcHandleWay.AddrOfPinnedObject();
-                // A restart with the same ID frees the old pinned buffer first, so each ID owns at
-                // most one data handle.
+                // A restart with the same ID frees the old pinned buffer once the new message is
+                // stored, so each ID owns at most one data handle.
                 if (_periodMessageDataGchandleDic.ContainsKey(TransmitMessage.ArbIDOrHeader))
                 {
-                    _periodMessageDataGchandleDic[TransmitMessage.ArbIDOrHeader].Free();
+                    oldDataHandle = _periodMessageDataGchandleDic[TransmitMessage.ArbIDOrHeader];
                     _periodMessageDataGchandleDic[TransmitMessage.ArbIDOrHeader] = gcHandleWay;
                 }
                 else
@@ -506,8 +510,13 @@ namespace WelreTia
             }
             else
             {
-                _periodMessageDic.Add(ArbIDOrHeader, TransmitMessage);
+                lock (_periodMessageDic)
+                {
+                    _periodMessageDic.Add(ArbIDOrHeader, TransmitMessage);
+                }
             }
+            if (oldDataHandle.IsAllocated)
+                oldDataHandle.Free();
 
             // These two fields arm the start handshake. The first tick for this ID sets
             // _periodStopSendMsgEvent, which releases the WaitOne below.
@@ -660,7 +669,10 @@ namespace WelreTia
             }
             else
             {
-                _periodMessageDic.Add(ArbIDOrHeader, TransmitMessage);
+                lock (_periodMessageDic)
+                {
+                    _periodMessageDic.Add(ArbIDOrHeader, TransmitMessage);
+                }
             }
 
             _periodStopId = ArbIDOrHeader;
@@ -903,7 +915,7 @@ namespace WelreTia
             {
                 Threads = new Thread(() =>
                 {
-                    while (RunFlag)
+                    while (RunFlag && Threads == Thread.CurrentThread)
                     {
                         Thread.Sleep(1);
                         // A fresh deep copy is taken on every pass, so ChangeLinHeaderScheduleOc
