@@ -211,9 +211,13 @@ namespace WelreTia
                 // Dispose the timer before freeing the pinned data handle below, because the
                 // stored message's iExtraDataPtr points into that pinned buffer.
                 _periodMessageTimerDic[ArbIDOrHeader].Dispose();
-                _periodMessageTimerDic.Remove(ArbIDOrHeader);
-                _periodMessageDic.Remove(ArbIDOrHeader);
-                _periodLinMessageDic.Remove(ArbIDOrHeader);
+                lock (_periodMessageDic)
+                {
+                    _periodMessageTimerDic.Remove(ArbIDOrHeader);
+                    _periodMessageDic.Remove(ArbIDOrHeader);
+                    _periodLinMessageDic.Remove(ArbIDOrHeader);
+                    _periodMessageStopFlagDic.Remove(ArbIDOrHeader);
+                }
 
                 if (_periodMessageStateGchandleDic.ContainsKey(ArbIDOrHeader))
                 {
@@ -388,6 +392,7 @@ namespace WelreTia
                 SendMessage.NumberBytesData = DlcCheck[NumberBytesData];
             }
 
+            GCHandle oldDataHandle = new GCHandle();
             if (SendMessage.NumberBytesData <= 8 || !Iscanfd)
             {
                 SendMessage.Data1 = Data1;
@@ -431,7 +436,7 @@ namespace WelreTia
 
                 if (_periodMessageDataGchandleDic.ContainsKey(SendMessage.ArbIDOrHeader))
                 {
-                    _periodMessageDataGchandleDic[SendMessage.ArbIDOrHeader].Free();
+                    oldDataHandle = _periodMessageDataGchandleDic[SendMessage.ArbIDOrHeader];
                     _periodMessageDataGchandleDic[SendMessage.ArbIDOrHeader] = handle;
                 }
                 else
@@ -466,7 +471,14 @@ namespace WelreTia
             }
             else
             {
-                _periodMessageDic.Add(ArbIDOrHeader, SendMessage);
+                lock (_periodMessageDic)
+                {
+                    _periodMessageDic.Add(ArbIDOrHeader, SendMessage);
+                }
+            }
+            if (oldDataHandle.IsAllocated)
+            {
+                oldDataHandle.Free();
             }
 
                 // Start and stop share one handshake (this ID, the waiting flag and one event), so
@@ -581,6 +593,7 @@ namespace WelreTia
                 SendMessage.NumberBytesData = DlcCheck[NumberBytesData];
 
                 string[] mylist = datastring.Split(new string[] { " " }, StringSplitOptions.RemoveEmptyEntries);
+                GCHandle oldDataHandle = new GCHandle();
 
                 // At least 8 bytes so Data1..Data8 can be filled for short frames; missing tokens
                 // leave zeros.
@@ -613,7 +626,7 @@ namespace WelreTia
 
                     if (_periodMessageDataGchandleDic.ContainsKey(SendMessage.ArbIDOrHeader))
                     {
-                        _periodMessageDataGchandleDic[SendMessage.ArbIDOrHeader].Free();
+                        oldDataHandle = _periodMessageDataGchandleDic[SendMessage.ArbIDOrHeader];
                         _periodMessageDataGchandleDic[SendMessage.ArbIDOrHeader] = handle;
                     }
                     else
@@ -632,7 +645,14 @@ namespace WelreTia
                 }
                 else
                 {
-                    _periodMessageDic.Add(ArbIDOrHeader, SendMessage);
+                    lock (_periodMessageDic)
+                    {
+                        _periodMessageDic.Add(ArbIDOrHeader, SendMessage);
+                    }
+                }
+                if (oldDataHandle.IsAllocated)
+                {
+                    oldDataHandle.Free();
                 }
 
                 _periodStopId = ArbIDOrHeader;
@@ -731,6 +751,7 @@ namespace WelreTia
                 }
             }
 
+            GCHandle oldDataHandle = new GCHandle();
             if (ByteNums <= 8)
             {
                 SendMessage.Data1 = DataFrame[0];
@@ -750,8 +771,7 @@ namespace WelreTia
 
                 if (_periodIICMessageDataGchandleDic.ContainsKey(key))
                 {
-                    GCHandle tmpGcHandle = _periodIICMessageDataGchandleDic[key];
-                    tmpGcHandle.Free();
+                    oldDataHandle = _periodIICMessageDataGchandleDic[key];
                     _periodIICMessageDataGchandleDic[key] = handle;
                 }
                 else
@@ -770,6 +790,11 @@ namespace WelreTia
                 {
                     _periodIICMessageDic.Add(key, SendMessage);
                 }
+            }
+
+            if (oldDataHandle.IsAllocated)
+            {
+                oldDataHandle.Free();
             }
 
             _periodStopId = key;
@@ -821,6 +846,10 @@ namespace WelreTia
 
         public void StartLinHeaderSchedule(string STstyle, string netstr)      //发送linHeader 
         {
+            if (!RunFlag && Threads != null)
+            {
+                Threads.Join();
+            }
             RunFlag = true;
 
             byte spyNetIndex = 0;
