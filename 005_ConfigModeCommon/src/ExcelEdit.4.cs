@@ -35,6 +35,7 @@ namespace ConfigMode.Common
         public void SheetCopy(Workbook workbook, int SheetNumber1)
         {
             //关闭提示
+            bool alerts = app.DisplayAlerts;
             app.DisplayAlerts = false;
 
             //将指定表拷贝到目标表格的最后一张表之前
@@ -46,7 +47,7 @@ namespace ConfigMode.Common
             source.Copy(dest, Type.Missing);
 
             //恢复提示
-            app.DisplayAlerts = true;
+            app.DisplayAlerts = alerts;
         }
 
         /// <summary>
@@ -56,6 +57,7 @@ namespace ConfigMode.Common
         {
             // Prompts stay off until the end of the method and are not turned back on if a call
             // throws.
+            bool alerts = app.DisplayAlerts;
             app.DisplayAlerts = false;
             string sheetName = wb.Worksheets[SheetNumber1].Name;
 
@@ -74,7 +76,7 @@ namespace ConfigMode.Common
             {
                 ListSheetName.Insert(DestSheetNumber, wb.Sheets[DestSheetNumber + 1].Name);
             }
-            app.DisplayAlerts = true;
+            app.DisplayAlerts = alerts;
         }
     }
 }

@@ -17,6 +17,7 @@ namespace ConfigMode.Common
         public void SheetReplace(Microsoft.Office.Interop.Excel.Workbook workbook, string strSheetName, int pasteIndex = 0)
         {
             Microsoft.Office.Interop.Excel.Worksheet worksheet;
+            bool alerts = app.DisplayAlerts;
             if (!ListSheetName.Contains(strSheetName))
             {
                 // Alerts are suppressed so Excel prompts don't interrupt the copy.
@@ -54,7 +55,7 @@ namespace ConfigMode.Common
                 // The sheet list is reloaded so ListSheetName includes the new sheet.
                 ReadSheet(false, 1);
 
-                app.DisplayAlerts = true;
+                app.DisplayAlerts = alerts;
             } else {
                 app.DisplayAlerts = false;
 
@@ -98,7 +99,7 @@ namespace ConfigMode.Common
                 }
                 ReadSheet(false, 1);
 
-                app.DisplayAlerts = true;
+                app.DisplayAlerts = alerts;
             }
 
         }

@@ -51,10 +51,11 @@ namespace ConfigMode.Common
             string endname = ToName(ColS + ColCount) + (RowS + RowCount).ToString();
             Range r = sheet.Range[startname, endname];
             // Alerts are turned off so that Excel's prompt about losing values in the merged cells
-            // does not block the call. They are then turned back on afterwards.
+            // does not block the call. They are then set back to their previous value.
+            bool alerts = r.Application.DisplayAlerts;
             r.Application.DisplayAlerts = false;
             r.Merge(System.Reflection.Missing.Value);
-            r.Application.DisplayAlerts = true;
+            r.Application.DisplayAlerts = alerts;
         }
 
         /// <summary>
@@ -65,9 +66,10 @@ namespace ConfigMode.Common
             Worksheet sheet = (Worksheet)wb.Worksheets[SheetNumber];
             string startname = ToName(ColS) + RowS.ToString();
             Range r = sheet.Range[startname, System.Reflection.Missing.Value];
+            bool alerts = r.Application.DisplayAlerts;
             r.Application.DisplayAlerts = false;
             r.UnMerge();
-            r.Application.DisplayAlerts = true;
+            r.Application.DisplayAlerts = alerts;
         }
 
         /// <summary>
