@@ -87,6 +87,18 @@ Signal_representation {
         }
 
         [Fact]
+        public void LoadLdfFile_ReadsHexLogicalValuesAndFrameNamesWithMs()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".ldf");
+            File.WriteAllText(path, Ldf.Replace("WIPER_Status", "WIPER_Alarms").Replace("logical_value, 1,", "logical_value, 0x01,"));
+            LdfFileHandle.NodeNameItems = new HashSet<string> { "WIPER" };
+            var ldf = new LdfFileHandle();
+            ldf.LoadLdfFile(path);
+            Assert.Equal(new uint[] { 0, 1 }, ldf.TxMessageItems[0].SignalGroup["WiperMode"].ValueItems.Select(x => x.Value));
+            Assert.Equal(new[] { "BCM_Cmd", "WIPER_Alarms" }, ldf.LdfScheduleGroup["Normal"].ScheMsgItems.Select(x => x.Message));
+        }
+
+        [Fact]
         public void LoadLdfFile_LeavesAFrameWhoseSignalsOthersPublishOutOfTx()
         {
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".ldf");

@@ -170,7 +170,7 @@ namespace WelreTia
                             // named value.
                             if (neededItem[0].Trim() == "logical_value")
                             {
-                                var ss1 = new DbcSignalValueItem(neededItem[2], Convert.ToInt32(neededItem[1]));
+                                var ss1 = new DbcSignalValueItem(neededItem[2], neededItem[1].Trim().StartsWith("0x", StringComparison.OrdinalIgnoreCase) ? Convert.ToInt32(neededItem[1].Trim(), 16) : Convert.ToInt32(neededItem[1]));
                                 dicLdfMsgItems[tmp_lm.MessageId].SignalGroup[SignalTag].ValueItems.Add(ss1);
                             }
                             else if (neededItem[0].Trim() == "physical_value")
@@ -345,15 +345,15 @@ namespace WelreTia
         }
         public void LoadLdfSchedule(Dictionary<int, LdfMessage> msgitems, string ScheduleString)
         {
-            // "ms" is removed everywhere, so a frame name containing "ms" is changed too.
-            string[] itemsFromSchedule = ScheduleString.Replace("\r", "").Replace("\n", "").Replace("\t", "").Replace("ms", "").Split(';');
+            // "ms" is removed from the delay part only, so a frame name containing "ms" stays.
+            string[] itemsFromSchedule = ScheduleString.Replace("\r", "").Replace("\n", "").Replace("\t", "").Split(';');
             foreach (string item in itemsFromSchedule)
             {
                 if (item.Trim() == "")
                     continue;
                 // An entry without "delay" has no second part, and the index below throws.
                 string[] msgitem = Regex.Split(item, "delay");
-                ScheMsgItems.Add(new ScheMsg(msgitem[0].Trim(), msgitem[1].Trim()));
+                ScheMsgItems.Add(new ScheMsg(msgitem[0].Trim(), msgitem[1].Replace("ms", "").Trim()));
             }
         }
     }
