@@ -664,7 +664,10 @@ namespace ObneVan
             }
             else
             {
-                _periodMessageDic.Add(ArbIDOrHeader, mse);
+                lock (_periodMessageDic)
+                {
+                    _periodMessageDic.Add(ArbIDOrHeader, mse);
+                }
                 _periodMessageTimerDic.Add(ArbIDOrHeader, new AccurateTimer((Object, timerOrWaitFired) =>
                 {
 
