@@ -443,13 +443,13 @@ namespace WpfControls.SimpleMsg
             RaisePropertyChanged("IsChecked");
         }
 
-        //递归设置所有孙子节点「勾选状态」; 上级节点勾上才勾。
+        //递归设置所有孙子节点「勾选状态」
         public void SetChildrenChecked(bool isChecked)
         {
             foreach (DedevicChd detail in Children)
             {
-                detail.IsChecked = IsChecked;
-                detail.SetChildrenChecked(IsChecked);
+                detail.IsChecked = isChecked;
+                detail.SetChildrenChecked(isChecked);
             }
         }
 
