@@ -8,17 +8,17 @@ namespace ConfigMode.Common
     public partial class ExcelEdit
     {
         //读取垂直方向
-        public List<string> ReadRowsCoumntExcel(int SheetNumber, string LiedEndet, string Ablaufende = "", int Liedlength = 0)
+        public List<string> ReadRowsCoumntExcel(int SheetNumber, string StartCell, string EndCell = "", int ColumnSpan = 0)
         {
-            // Reads down a single column starting at LiedEndet. Without Ablaufende, it stops after
-            // the first blank row. With Ablaufende, it returns one entry per row, and blank cells
+            // Reads down a single column starting at StartCell. Without EndCell, it stops after
+            // the first blank row. With EndCell, it returns one entry per row, and blank cells
             // become "".
             Worksheet objSheet = (Worksheet)wb.Worksheets[SheetNumber];
             int length, rows = 0;
             Range range;
             List<string> li = new List<string>();
 
-            if (Ablaufende == "")
+            if (EndCell == "")
             {
                 Func<object[], bool> isnull = o =>
                 {
@@ -33,13 +33,13 @@ namespace ConfigMode.Common
                     }
                     return allNull;
                 };//判断数组是否全为null 
-                if (Liedlength != 0)
+                if (ColumnSpan != 0)
                 {
-                    // The end column is the start column index plus Liedlength. For example, a
-                    // start of "B3" with Liedlength 2 gives 2+2=4, which is "D", so the range read
+                    // The end column is the start column index plus ColumnSpan. For example, a
+                    // start of "B3" with ColumnSpan 2 gives 2+2=4, which is "D", so the range read
                     // is B3:D65536.
-                    string _Ablaufende = ToName(Liedlength + ToIndex(SplitBriefe(LiedEndet)));
-                    Range rangeAbl = objSheet.Range[LiedEndet, _Ablaufende + "65536"];
+                    string _EndCell = ToName(ColumnSpan + ToIndex(ColumnLetters(StartCell)));
+                    Range rangeAbl = objSheet.Range[StartCell, _EndCell + "65536"];
                     var oo = (object[,])rangeAbl.Value2;//数据 
                     int row = oo.GetLength(1);
                     object[] o1 = new object[row];
@@ -65,19 +65,19 @@ namespace ConfigMode.Common
                     // End(xlDown) from the start cell finds the last filled row of the block. If
                     // nothing is below, it jumps to the sheet's last row, and the 100000 check
                     // then shrinks the range to the start cell alone.
-                    length = objSheet.Range[LiedEndet, SplitBriefe(LiedEndet) + "65536"].get_End(XlDirection.xlDown).Row;
-                    if (length > 100000) length = AnzahlSpalten(LiedEndet);
+                    length = objSheet.Range[StartCell, ColumnLetters(StartCell) + "65536"].get_End(XlDirection.xlDown).Row;
+                    if (length > 100000) length = RowNumber(StartCell);
                     // For a start of A5 and data down to A9, length is 9 and the end is
                     // RowMove("A5", 5), which is A10. The extra row ends in a null, and that null
                     // stops the loop.
-                    range = objSheet.Cells.Range[LiedEndet, RowMove(LiedEndet, length - AnzahlSpalten(LiedEndet) + 1)];
-                    object __object2 = (object[,])range.Value2;
+                    range = objSheet.Cells.Range[StartCell, RowMove(StartCell, length - RowNumber(StartCell) + 1)];
+                    object[,] values = (object[,])range.Value2;
                     for (int i = 0; i < range.Count; i++)
                     {
                         if (rows == 1) break;//判断是否空行
-                        if (((object[,])__object2)[i + 1, 1] != null)
+                        if (values[i + 1, 1] != null)
                         {
-                            li.Add(((object[,])__object2)[i + 1, 1].ToString());
+                            li.Add(values[i + 1, 1].ToString());
                             rows = 0;
                         }
                         else rows++;
@@ -89,15 +89,15 @@ namespace ConfigMode.Common
             {
                 // This is the inclusive row count, so A2:A5 gives 4. It is 0 only when the end row
                 // is one above the start row.
-                int a = AnzahlSpalten(Ablaufende) - AnzahlSpalten(LiedEndet) + 1;
+                int a = RowNumber(EndCell) - RowNumber(StartCell) + 1;
                 if (a == 0) return li;
-                range = objSheet.Cells.Range[LiedEndet, Ablaufende];
+                range = objSheet.Cells.Range[StartCell, EndCell];
                 object v = range.Value2;
                 if (range.Count == 1) { li.Add(v == null ? "" : v.ToString()); return li; }
-                object __object2 = (object[,])v;
+                object[,] values = (object[,])v;
                 for (int i = 0; i < a; i++)
                 {
-                    if (((object[,])__object2)[i + 1, 1] != null) li.Add(((object[,])__object2)[i + 1, 1].ToString());
+                    if (values[i + 1, 1] != null) li.Add(values[i + 1, 1].ToString());
                     else li.Add("");
                 }
                 return li;
@@ -106,25 +106,25 @@ namespace ConfigMode.Common
         /// <summary>
         /// 读取水平方向
         /// </summary>
-        public List<string> ReadColsCoumntExcel(int SheetNumber, string LiedEndet, string Ablaufende = "")
+        public List<string> ReadColsCoumntExcel(int SheetNumber, string StartCell, string EndCell = "")
         {
             Worksheet objSheet = (Worksheet)wb.Worksheets[SheetNumber];
             int columns = 0;
             List<string> li = new List<string>();
 
-            if (Ablaufende == "")
+            if (EndCell == "")
             {
                 // Scans the start row as far as column ZZ and stops after the first blank cell.
-                Range Range = objSheet.Cells.Range[LiedEndet, "ZZ" + AnzahlSpalten(LiedEndet)];
-                object __object2 = (object[,])Range.Value2;
+                Range Range = objSheet.Cells.Range[StartCell, "ZZ" + RowNumber(StartCell)];
+                object[,] values = (object[,])Range.Value2;
                 for (int i = 0; i < Range.Count; i++)
                 {
                     if (columns == 1) break;//判断是否空列
                     try
                     {
-                        if (((object[,])__object2)[1, i + 1] != null)
+                        if (values[1, i + 1] != null)
                         {
-                            li.Add(((object[,])__object2)[1, i + 1].ToString());
+                            li.Add(values[1, i + 1].ToString());
                             columns = 0;
                         }
                         else columns++;
@@ -141,13 +141,13 @@ namespace ConfigMode.Common
             {
                 // This is the column distance, not the count. Equal columns return an empty list;
                 // otherwise the loop below reads a+1 cells, so B1:D1 gives 3.
-                int a = ToIndex(SplitBriefe(Ablaufende)) - ToIndex(SplitBriefe(LiedEndet));
+                int a = ToIndex(ColumnLetters(EndCell)) - ToIndex(ColumnLetters(StartCell));
                 if (a == 0) return li;
-                Range range = objSheet.Cells.Range[LiedEndet, Ablaufende];
-                object __object2 = (object[,])range.Value2;
+                Range range = objSheet.Cells.Range[StartCell, EndCell];
+                object[,] values = (object[,])range.Value2;
                 for (int i = 0; i <= a; i++)
                 {
-                    if (((object[,])__object2)[1, i + 1] != null) li.Add(((object[,])__object2)[1, i + 1].ToString());
+                    if (values[1, i + 1] != null) li.Add(values[1, i + 1].ToString());
                     else li.Add("");
                 }
                 return li;
@@ -163,8 +163,8 @@ namespace ConfigMode.Common
 
             Range range = worksheet.Cells.Range[Value, Value];
             string s = "";
-            object __object2 = range.Value2;
-            if (__object2 != null) s = __object2.ToString();
+            object value = range.Value2;
+            if (value != null) s = value.ToString();
             return s;
 
         }
@@ -206,7 +206,7 @@ namespace ConfigMode.Common
         /// Removes digits and uppercases the rest, so "b12" becomes "B". Any other character, such
         /// as '$', is kept.
         /// </summary>
-        private static string SplitBriefe(string value)
+        private static string ColumnLetters(string value)
         {
             string _a = "";
             value = value.ToUpper();
@@ -221,7 +221,7 @@ namespace ConfigMode.Common
         /// Removes A-Z and parses what remains as the row number. If parsing fails it returns 0;
         /// for example "$A$1" leaves "$$1", which gives 0.
         /// </summary>
-        private static int AnzahlSpalten(string value)
+        private static int RowNumber(string value)
         {
             string _a = "";
             value = value.ToUpper();
@@ -238,7 +238,7 @@ namespace ConfigMode.Common
         /// 获取sheet的总行数与列数
         /// </summary>
         /// <param name="SheetNumber">Sheet序号</param>
-        public string SheetsVolksmusik(int SheetNumber)
+        public string SheetsCoordinates(int SheetNumber)
         {
             Worksheet objSheet = (Worksheet)wb.Worksheets[SheetNumber];
             // These are counts of the used range converted into an address: 10 columns and 20 rows
@@ -251,7 +251,7 @@ namespace ConfigMode.Common
         /// 获取sheet的总行数与列数
         /// </summary>
         /// <param name="SheetNumber">Sheet序号</param>
-        public int[] IntsSheetsVolksmusik(int SheetNumber)
+        public int[] IntsSheetsCoordinates(int SheetNumber)
         {
             Worksheet objSheet = (Worksheet)wb.Worksheets[SheetNumber];
             int rowCount = objSheet.UsedRange.Rows.Count;
@@ -261,7 +261,7 @@ namespace ConfigMode.Common
         /// <summary>
         /// 转换成单元格坐标
         /// </summary>
-        public static string SheetsVolksmusik(Range range)
+        public static string SheetsCoordinates(Range range)
         {
             int r = range.Row;
             int c = range.Column;
@@ -270,18 +270,18 @@ namespace ConfigMode.Common
         /// <summary>
         /// 转换成单元格坐标
         /// </summary>
-        public static string SheetsVolksmusik(int Row, int Column)
+        public static string SheetsCoordinates(int Row, int Column)
         {
             return ToName(Column) + Row;
         }
         /// <summary>
         /// Returns { row, column }. For example, "AB12" gives { 12, 28 }.
         /// </summary>
-        public static int[] SheetsVolksmusik(string Value)
+        public static int[] SheetsCoordinates(string Value)
         {
             int[] s = new int[2];
-            s[1] = ToIndex(SplitBriefe(Value));
-            s[0] = AnzahlSpalten(Value);
+            s[1] = ToIndex(ColumnLetters(Value));
+            s[0] = RowNumber(Value);
             return s;
         }
 
@@ -292,7 +292,7 @@ namespace ConfigMode.Common
         public static string RowMove(string Coord, int value)
         {
             // The column letters are rebuilt from their index, so the result is always uppercase.
-            int[] s = SheetsVolksmusik(Coord);
+            int[] s = SheetsCoordinates(Coord);
             s[0] += value;
             return ToName(s[1]) + s[0];
         }
@@ -301,7 +301,7 @@ namespace ConfigMode.Common
         /// </summary>
         public static string RowMove(Range range, int value)
         {
-            int[] s = SheetsVolksmusik(SheetsVolksmusik(range));
+            int[] s = SheetsCoordinates(SheetsCoordinates(range));
             s[0] += value;
             return ToName(s[1]) + s[0];
         }
@@ -310,7 +310,7 @@ namespace ConfigMode.Common
         /// </summary>
         public static string ColumnMove(string Coord, int value)
         {
-            int[] s = SheetsVolksmusik(Coord);
+            int[] s = SheetsCoordinates(Coord);
             s[1] += value;
             return ToName(s[1]) + s[0];
         }
@@ -319,7 +319,7 @@ namespace ConfigMode.Common
         /// </summary>
         public static string ColumnMove(Range range, int value)
         {
-            int[] s = SheetsVolksmusik(SheetsVolksmusik(range));
+            int[] s = SheetsCoordinates(SheetsCoordinates(range));
             s[1] += value;
             return ToName(s[1]) + s[0];
         }
@@ -333,12 +333,12 @@ namespace ConfigMode.Common
         {
             // An empty coordinate is returned unchanged instead of being parsed.
             if (Coord == "") return "";
-            int[] s = SheetsVolksmusik(Coord);
-            return SheetsVolksmusik(s[0] + Row, s[1] + Column);
+            int[] s = SheetsCoordinates(Coord);
+            return SheetsCoordinates(s[0] + Row, s[1] + Column);
         }
         public static string RoColMove(Range range, int Row, int Column)
         {
-            return SheetsVolksmusik(range.Row + Row, range.Column + Column);
+            return SheetsCoordinates(range.Row + Row, range.Column + Column);
         }
         /// <summary>
         /// 列名转列序号

@@ -151,13 +151,13 @@ namespace ConfigMode.Common
 
         }
 
-        public IList<Range> ReturnGesuchtValue(int SheetNumber, string LiedEndet, string Ablaufende, string  value, bool Enthalten = true)
+        public IList<Range> ReturnSearchedValue(int SheetNumber, string StartCell, string EndCell, string  value, bool PartialMatch = true)
         {
             Worksheet ws = (Worksheet)wb.Worksheets[SheetNumber];
 
             XlLookAt xlat;
 
-            if (Enthalten==true)
+            if (PartialMatch==true)
             {
                 xlat = XlLookAt.xlPart;
             }
@@ -168,13 +168,13 @@ namespace ConfigMode.Common
 
            
 
-            // This searches cell values row by row and ignores case. Enthalten chooses a partial
+            // This searches cell values row by row and ignores case. PartialMatch chooses a partial
             // (contains) or whole-cell match. It returns null when nothing matches.
-            Range Range_xx = ((_Worksheet)ws).Range[LiedEndet, Ablaufende].Find(value, Type.Missing,
+            Range Range_xx = ((_Worksheet)ws).Range[StartCell, EndCell].Find(value, Type.Missing,
                 XlFindLookIn.xlValues, xlat,
                 XlSearchOrder.xlByRows, XlSearchDirection.xlNext, false, false, Type.Missing);
             Range Found_Range = Range_xx;
-            Range range = ((_Worksheet)ws).Range[LiedEndet, Ablaufende]; //"O6", "O34"
+            Range range = ((_Worksheet)ws).Range[StartCell, EndCell]; //"O6", "O34"
             List<Range> result = new List<Range>();
 
             while (true)

@@ -129,7 +129,7 @@ namespace ConfigMode.Common
 
             // Cell[0] is used as the row and Cell[1] as the column. The value is stored as its
             // ToString() text.
-            int[] Cell = SheetsVolksmusik(range);
+            int[] Cell = SheetsCoordinates(range);
             GetSheet(ws).Cells[Cell[0], Cell[1]] = value.ToString();
         }
         public void SetCellValue_Formula(string ws, int x, int y, object value)
@@ -139,7 +139,7 @@ namespace ConfigMode.Common
         }
         public void SetCell<T>(string ws, string InitPosition, T[,] value, string format = "")
         {
-            int[] cell = SheetsVolksmusik(InitPosition);
+            int[] cell = SheetsCoordinates(InitPosition);
             // End address of the block: column = start column + width - 1, row = start row +
             // height - 1. For a start at row 2, column 3 and a 4x5 array, the block ends at row 5,
             // column 7.
