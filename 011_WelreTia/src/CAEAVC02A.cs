@@ -1407,7 +1407,7 @@ namespace WelreTia
                 return false;
             }
             cccc = 0;
-            Form1 form1 = new Form1();
+            DownloadProgressForm progressForm = new DownloadProgressForm();
             bool b = false;
             int timeout = 3;
             try
@@ -1417,13 +1417,13 @@ namespace WelreTia
                 {
                     packs++;
                 }
-                form1.Show();
-                form1.setmax(packs);
+                progressForm.Show();
+                progressForm.setmax(packs);
                 // Bootloader entry: ask for the system mode, and only if "SystemMode:App" comes
                 // back, send the jump request. The reconnect below runs either way.
                 if (flash)
                 {
-                    form1.settext("请求引导...");
+                    progressForm.settext("请求引导...");
                     byte[] sendbuff = new byte[] { 0xAA, 0x00, 0x07, 0xFF, 0x00, 0x00, 0xBB };
                     sendbuff[6] = getChecksum(sendbuff, 6);
                     ExceptString = "SystemMode:App";
@@ -1441,7 +1441,7 @@ namespace WelreTia
                         Sp.Write(sendbuff, 0, 7);
                         b = _flashEvent.WaitOne(100);
                     }
-                    form1.settext("等待重连...");
+                    progressForm.settext("等待重连...");
                     try
                     {
                         if (Sp.IsOpen)
@@ -1471,19 +1471,19 @@ namespace WelreTia
 
                     if (timeout <= 0)
                     {
-                        form1.settext("重连失败...请刷新设备重试");
+                        progressForm.settext("重连失败...请刷新设备重试");
                         Thread.Sleep(3000);
-                        form1.Close();
+                        progressForm.Close();
                         return false;
                     }
                     else
                     {
-                        form1.settext("重连完成...bin文件开始写入");
+                        progressForm.settext("重连完成...bin文件开始写入");
                     }
                 }
                 else
                 {
-                    form1.settext("bin文件开始写入");
+                    progressForm.settext("bin文件开始写入");
                 }
                 int len = bins.Length;
                 // Erase request carrying the image length as a big-endian 32-bit value in bytes 6
@@ -1501,9 +1501,9 @@ namespace WelreTia
                 b = _flashEvent.WaitOne(10000);
                 if (!b)
                 {
-                    form1.settext("内存擦除失败");
+                    progressForm.settext("内存擦除失败");
                     Thread.Sleep(3000);
-                    form1.Close();
+                    progressForm.Close();
                     
                     return false;
                 }
@@ -1515,9 +1515,9 @@ namespace WelreTia
                 b = _flashEvent.WaitOne(100);
                 if (!b)
                 {
-                    form1.settext("请求下载失败");
+                    progressForm.settext("请求下载失败");
                     Thread.Sleep(3000);
-                    form1.Close();
+                    progressForm.Close();
                     return false;
                 }
                 int l = bins.Length;
@@ -1530,7 +1530,7 @@ namespace WelreTia
                 // frame).
                 do
                 {
-                    form1.setvalue(packindex);
+                    progressForm.setvalue(packindex);
                     int sendslength = 0;
                     if (olen >= maxpacklength)
                     {
@@ -1577,16 +1577,16 @@ namespace WelreTia
                     b = _flashEvent.WaitOne(100);
                     if (!b)
                     {
-                        form1.settext("bin文件写入失败");
+                        progressForm.settext("bin文件写入失败");
                         Thread.Sleep(3000);
-                        form1.Close();
+                        progressForm.Close();
                         return false;
                     }
                     packindex++;
                     index++;
 
                 } while (olen > 0);
-                form1.settext("bin文件写入完成 运行App...");
+                progressForm.settext("bin文件写入完成 运行App...");
                 // Final step repeats the total length and waits up to 3 s for "Update completed".
                 // The port is then closed, so the caller must find and reopen the device.
                 buff = new byte[] { 0xAA, 0x00, 0x0B, 0xFF, 0x05, 0x00, 0x00, 0x00, 0x00, 0x00, 0xBB };
@@ -1601,9 +1601,9 @@ namespace WelreTia
                 b = _flashEvent.WaitOne(3000);
                 if (!b)
                 {
-                    form1.settext("刷新失败");
+                    progressForm.settext("刷新失败");
                     Thread.Sleep(3000);
-                    form1.Close();
+                    progressForm.Close();
                     return false;
                 }
 
@@ -1612,10 +1612,10 @@ namespace WelreTia
             {
                 MessageBox.Show(ex.Message.ToString());
                 cccc = 0;
-                form1.Close();
+                progressForm.Close();
                 return false;
             }
-            form1.settext("升级完成，请刷新重连...");
+            progressForm.settext("升级完成，请刷新重连...");
             try
             {
                 if (Sp.IsOpen)
@@ -1628,7 +1628,7 @@ namespace WelreTia
             {
                 Thread.Sleep(1000);
             }
-            form1.Close();
+            progressForm.Close();
             return true;
         }
 

@@ -7,12 +7,12 @@ namespace WelreTia
     /// <summary>
     /// The progress form of a firmware download.
     /// </summary>
-    public class Form1 : Form
+    public class DownloadProgressForm : Form
     {
         private readonly ProgressBar _progress = new ProgressBar { Dock = DockStyle.Bottom };
         private readonly Label _label = new Label { Dock = DockStyle.Fill, TextAlign = ContentAlignment.MiddleCenter };
 
-        public Form1()
+        public DownloadProgressForm()
         {
             Text = "固件升级";
             Size = new Size(400, 130);
