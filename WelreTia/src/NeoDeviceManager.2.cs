@@ -199,13 +199,16 @@ namespace WelreTia
                 {
                     //先发送完这个消息后 停止发送
                     _periodStopId = ArbIDOrHeader;
-                    if (_periodMessageStopFlagDic.ContainsKey(ArbIDOrHeader))
+                    lock (_periodMessageDic)
                     {
-                        _periodMessageStopFlagDic[ArbIDOrHeader] = true;
-                    }
-                    else
-                    {
-                        _periodMessageStopFlagDic.Add(ArbIDOrHeader, true);
+                        if (_periodMessageStopFlagDic.ContainsKey(ArbIDOrHeader))
+                        {
+                            _periodMessageStopFlagDic[ArbIDOrHeader] = true;
+                        }
+                        else
+                        {
+                            _periodMessageStopFlagDic.Add(ArbIDOrHeader, true);
+                        }
                     }
                     //等待周期定时器发送完此消息或15000毫秒超时
                     _periodStopSendMsgEvent.WaitOne(15000);//如果CAN总线超载了，可能一直等不到发送的信号 _isWaittingPeriodStop为false退出程序
@@ -213,10 +216,11 @@ namespace WelreTia
                     // Order matters here. The timer is disposed before the pinned buffers are
                     // freed, so no further tick can hand the device a pointer to released memory.
                     _periodMessageTimerDic[ArbIDOrHeader].Dispose();
-                    _periodMessageTimerDic.Remove(ArbIDOrHeader);
                     lock (_periodMessageDic)
                     {
+                        _periodMessageTimerDic.Remove(ArbIDOrHeader);
                         _periodMessageDic.Remove(ArbIDOrHeader);
+                        _periodMessageStopFlagDic.Remove(ArbIDOrHeader);
                     }
                     _periodLinMessageDic.Remove(ArbIDOrHeader);
                     // Both handle dictionaries are checked, because only frames longer than 8
@@ -252,20 +256,27 @@ namespace WelreTia
                 {
                     //先发送完这个消息后 停止发送
                     _periodStopId = _id;
-                    if (_periodIICMessageStopFlagDic.ContainsKey(_id))
+                    lock (_periodIICMessageDic)
                     {
-                        _periodIICMessageStopFlagDic[_id] = true;
-                    }
-                    else
-                    {
-                        _periodIICMessageStopFlagDic.Add(_id, true);
+                        if (_periodIICMessageStopFlagDic.ContainsKey(_id))
+                        {
+                            _periodIICMessageStopFlagDic[_id] = true;
+                        }
+                        else
+                        {
+                            _periodIICMessageStopFlagDic.Add(_id, true);
+                        }
                     }
                     //等待周期定时器发送完此消息或15000毫秒超时
                     _periodStopSendMsgEvent.WaitOne(15000);//如果CAN总线超载了，可能一直等不到发送的信号 _isWaittingPeriodStop为false退出程序
                     _isWaittingPeriodStop = false;
                     _periodIICMessageTimerDic[_id].Dispose();
-                    _periodIICMessageTimerDic.Remove(_id);
-                    _periodIICMessageDic.Remove(_id);
+                    lock (_periodIICMessageDic)
+                    {
+                        _periodIICMessageTimerDic.Remove(_id);
+                        _periodIICMessageDic.Remove(_id);
+                        _periodIICMessageStopFlagDic.Remove(_id);
+                    }
                     if (_periodIICMessageDataGchandleDic.ContainsKey(_id))
                     {
                         _periodIICMessageDataGchandleDic[_id].Free();
@@ -535,57 +546,60 @@ namespace WelreTia
             }
             else
             {
-                _periodMessageTimerDic.Add(ArbIDOrHeader, new AccurateTimer(delegate (IntPtr Object, bool timerOrWaitFired)
+                lock (_periodMessageDic)
                 {
-                    // The timer state carries the ID itself, so one callback body serves every ID.
-                    // It looks up the current message on each tick instead of capturing it.
-                    var HeaderData = (int)Marshal.PtrToStructure(Object, typeof(int));
-
-                    lock (_periodMessageDic)
+                    _periodMessageTimerDic.Add(ArbIDOrHeader, new AccurateTimer(delegate (IntPtr Object, bool timerOrWaitFired)
                     {
-                        if (_periodMessageDic.ContainsKey(HeaderData))
-                        {
-                            // Ticks are dropped silently while no device list is set or the
-                            // channel's device is closed. The timer itself keeps running.
-                            if (CurDevice == null || !_cd.OpenFlag)
-                            { return; }
-                            // CycHandler runs before the transmit, so it can modify the stored
-                            // message (for example a counter) for this tick. The checksum hook
-                            // sees only Data1..Data8, even for frames that carry extra bytes.
-                            if (CycHandler != null)
-                            {
-                                CycHandler(HeaderData);
-                                if (CycHandler_GetChecksum != null)
-                                {
-                                    var data_array = new byte[]
-                                    {
-                                        _periodMessageDic[HeaderData].Data1, _periodMessageDic[HeaderData].Data2,
-                                        _periodMessageDic[HeaderData].Data3, _periodMessageDic[HeaderData].Data4,
-                                        _periodMessageDic[HeaderData].Data5, _periodMessageDic[HeaderData].Data6,
-                                        _periodMessageDic[HeaderData].Data7, _periodMessageDic[HeaderData].Data8
-                                    };
-                                    CycHandler_GetChecksum(HeaderData, data_array);
-                                }
-                            }
-                            _cd.TxMessages(_periodMessageDic[HeaderData], 1, false, (eNetWorkID)net, false, false, false, false, false);
-                            // Stop handshake, first stage. Once a stop is requested, the timer
-                            // becomes one-shot after one more Period and the flag is cleared. On
-                            // that final tick the branch below signals StopPeriodMessage.
-                            if (_periodMessageStopFlagDic.ContainsKey(HeaderData) && _periodMessageStopFlagDic[HeaderData])
-                            {
-                                _isWaittingPeriodStop = true;
-                                _periodMessageTimerDic[HeaderData].ChangeAccurateTimer((uint)Period, 0);
-                                _periodMessageStopFlagDic[HeaderData] = false;
-                            }
-                            else if (_isWaittingPeriodStop && _periodStopId == HeaderData)
-                            {
-                                _periodStopSendMsgEvent.Set();
-                                _isWaittingPeriodStop = false;
-                            }
+                        // The timer state carries the ID itself, so one callback body serves every ID.
+                        // It looks up the current message on each tick instead of capturing it.
+                        var HeaderData = (int)Marshal.PtrToStructure(Object, typeof(int));
 
+                        lock (_periodMessageDic)
+                        {
+                            if (_periodMessageDic.ContainsKey(HeaderData))
+                            {
+                                // Ticks are dropped silently while no device list is set or the
+                                // channel's device is closed. The timer itself keeps running.
+                                if (CurDevice == null || !_cd.OpenFlag)
+                                { return; }
+                                // CycHandler runs before the transmit, so it can modify the stored
+                                // message (for example a counter) for this tick. The checksum hook
+                                // sees only Data1..Data8, even for frames that carry extra bytes.
+                                if (CycHandler != null)
+                                {
+                                    CycHandler(HeaderData);
+                                    if (CycHandler_GetChecksum != null)
+                                    {
+                                        var data_array = new byte[]
+                                        {
+                                            _periodMessageDic[HeaderData].Data1, _periodMessageDic[HeaderData].Data2,
+                                            _periodMessageDic[HeaderData].Data3, _periodMessageDic[HeaderData].Data4,
+                                            _periodMessageDic[HeaderData].Data5, _periodMessageDic[HeaderData].Data6,
+                                            _periodMessageDic[HeaderData].Data7, _periodMessageDic[HeaderData].Data8
+                                        };
+                                        CycHandler_GetChecksum(HeaderData, data_array);
+                                    }
+                                }
+                                _cd.TxMessages(_periodMessageDic[HeaderData], 1, false, (eNetWorkID)net, false, false, false, false, false);
+                                // Stop handshake, first stage. Once a stop is requested, the timer
+                                // becomes one-shot after one more Period and the flag is cleared. On
+                                // that final tick the branch below signals StopPeriodMessage.
+                                if (_periodMessageStopFlagDic.ContainsKey(HeaderData) && _periodMessageStopFlagDic[HeaderData])
+                                {
+                                    _isWaittingPeriodStop = true;
+                                    _periodMessageTimerDic[HeaderData].ChangeAccurateTimer((uint)Period, 0);
+                                    _periodMessageStopFlagDic[HeaderData] = false;
+                                }
+                                else if (_isWaittingPeriodStop && _periodStopId == HeaderData)
+                                {
+                                    _periodStopSendMsgEvent.Set();
+                                    _isWaittingPeriodStop = false;
+                                }
+
+                            }
                         }
-                    }
-                }, ArbIDOrHeader, 0, (uint)Period));
+                    }, ArbIDOrHeader, 0, (uint)Period));
+                }
             }
             // Blocks the caller for at most one Period, or until the first transmit of this ID has
             // happened, then allows 10 ms more before clearing the wait flag.
@@ -688,49 +702,52 @@ namespace WelreTia
             }
             else
             {
-                _periodMessageTimerDic.Add(ArbIDOrHeader, new AccurateTimer(delegate (IntPtr Object, bool timerOrWaitFired)
+                lock (_periodMessageDic)
                 {
-                    var HeaderData = (int)Marshal.PtrToStructure(Object, typeof(int));
-
-                    lock (_periodMessageDic)
+                    _periodMessageTimerDic.Add(ArbIDOrHeader, new AccurateTimer(delegate (IntPtr Object, bool timerOrWaitFired)
                     {
-                        if (_periodMessageDic.ContainsKey(HeaderData))
-                        {
-                            if (CurDevice == null || !_cd.OpenFlag)
-                            { return; }
-                            if (CycHandler != null)
-                            {
-                                CycHandler(HeaderData);
-                                if (CycHandler_GetChecksum != null)
-                                {
-                                    var data_array = new byte[]
-                                    {
-                                        _periodMessageDic[HeaderData].Data1, _periodMessageDic[HeaderData].Data2,
-                                        _periodMessageDic[HeaderData].Data3, _periodMessageDic[HeaderData].Data4,
-                                        _periodMessageDic[HeaderData].Data5, _periodMessageDic[HeaderData].Data6,
-                                        _periodMessageDic[HeaderData].Data7, _periodMessageDic[HeaderData].Data8
-                                    };
-                                    CycHandler_GetChecksum(HeaderData, data_array);
-                                }
-                            }
-                            // Same handshake as StartPeriodMessage. Only the last argument of
-                            // TxMessages differs from the CAN/LIN path.
-                            _cd.TxMessages(_periodMessageDic[HeaderData], 1, false, (eNetWorkID)net, false, false, false, false, true);
-                            if (_periodMessageStopFlagDic.ContainsKey(HeaderData) && _periodMessageStopFlagDic[HeaderData])
-                            {
-                                _isWaittingPeriodStop = true;
-                                _periodMessageTimerDic[HeaderData].ChangeAccurateTimer((uint)Period, 0);
-                                _periodMessageStopFlagDic[HeaderData] = false;
-                            }
-                            else if (_isWaittingPeriodStop && _periodStopId == HeaderData)
-                            {
-                                _periodStopSendMsgEvent.Set();
-                                _isWaittingPeriodStop = false;
-                            }
+                        var HeaderData = (int)Marshal.PtrToStructure(Object, typeof(int));
 
+                        lock (_periodMessageDic)
+                        {
+                            if (_periodMessageDic.ContainsKey(HeaderData))
+                            {
+                                if (CurDevice == null || !_cd.OpenFlag)
+                                { return; }
+                                if (CycHandler != null)
+                                {
+                                    CycHandler(HeaderData);
+                                    if (CycHandler_GetChecksum != null)
+                                    {
+                                        var data_array = new byte[]
+                                        {
+                                            _periodMessageDic[HeaderData].Data1, _periodMessageDic[HeaderData].Data2,
+                                            _periodMessageDic[HeaderData].Data3, _periodMessageDic[HeaderData].Data4,
+                                            _periodMessageDic[HeaderData].Data5, _periodMessageDic[HeaderData].Data6,
+                                            _periodMessageDic[HeaderData].Data7, _periodMessageDic[HeaderData].Data8
+                                        };
+                                        CycHandler_GetChecksum(HeaderData, data_array);
+                                    }
+                                }
+                                // Same handshake as StartPeriodMessage. Only the last argument of
+                                // TxMessages differs from the CAN/LIN path.
+                                _cd.TxMessages(_periodMessageDic[HeaderData], 1, false, (eNetWorkID)net, false, false, false, false, true);
+                                if (_periodMessageStopFlagDic.ContainsKey(HeaderData) && _periodMessageStopFlagDic[HeaderData])
+                                {
+                                    _isWaittingPeriodStop = true;
+                                    _periodMessageTimerDic[HeaderData].ChangeAccurateTimer((uint)Period, 0);
+                                    _periodMessageStopFlagDic[HeaderData] = false;
+                                }
+                                else if (_isWaittingPeriodStop && _periodStopId == HeaderData)
+                                {
+                                    _periodStopSendMsgEvent.Set();
+                                    _isWaittingPeriodStop = false;
+                                }
+
+                            }
                         }
-                    }
-                }, ArbIDOrHeader, 0, (uint)Period));
+                    }, ArbIDOrHeader, 0, (uint)Period));
+                }
             }
             _periodStopSendMsgEvent.WaitOne(Period);
             Thread.Sleep(10);
@@ -828,36 +845,39 @@ namespace WelreTia
             }
             else
             {
-                _periodIICMessageTimerDic.Add(HeaderData, new AccurateTimer(delegate (IntPtr Object, bool timerOrWaitFired)
+                lock (_periodIICMessageDic)
                 {
-                    var tmpHeaderData = (int)Marshal.PtrToStructure(Object, typeof(int));
-                    lock (_periodIICMessageDic)
+                    _periodIICMessageTimerDic.Add(HeaderData, new AccurateTimer(delegate (IntPtr Object, bool timerOrWaitFired)
                     {
-                        if (_periodIICMessageDic.ContainsKey(tmpHeaderData))
+                        var tmpHeaderData = (int)Marshal.PtrToStructure(Object, typeof(int));
+                        lock (_periodIICMessageDic)
                         {
-                            if (CurDevice == null || !_cd.OpenFlag)
-                            { return; }
-                            // I2C ticks skip CycHandler and the checksum hook, which the CAN paths
-                            // call.
-                            _cd.TxIICMessages(_periodIICMessageDic[tmpHeaderData], false, false);
-
-                            // Same two-stage stop handshake as the CAN timers, driven by
-                            // _periodIICMessageStopFlagDic.
-                            if (_periodIICMessageStopFlagDic.ContainsKey(tmpHeaderData) && _periodIICMessageStopFlagDic[tmpHeaderData])
+                            if (_periodIICMessageDic.ContainsKey(tmpHeaderData))
                             {
-                                _isWaittingPeriodStop = true;
-                                _periodIICMessageTimerDic[tmpHeaderData].ChangeAccurateTimer((uint)Period, 0);
-                                _periodIICMessageStopFlagDic[tmpHeaderData] = false;
-                            }
-                            else if (_isWaittingPeriodStop && _periodStopId == tmpHeaderData)
-                            {
-                                _periodStopSendMsgEvent.Set();
-                                _isWaittingPeriodStop = false;
-                            }
+                                if (CurDevice == null || !_cd.OpenFlag)
+                                { return; }
+                                // I2C ticks skip CycHandler and the checksum hook, which the CAN paths
+                                // call.
+                                _cd.TxIICMessages(_periodIICMessageDic[tmpHeaderData], false, false);
 
+                                // Same two-stage stop handshake as the CAN timers, driven by
+                                // _periodIICMessageStopFlagDic.
+                                if (_periodIICMessageStopFlagDic.ContainsKey(tmpHeaderData) && _periodIICMessageStopFlagDic[tmpHeaderData])
+                                {
+                                    _isWaittingPeriodStop = true;
+                                    _periodIICMessageTimerDic[tmpHeaderData].ChangeAccurateTimer((uint)Period, 0);
+                                    _periodIICMessageStopFlagDic[tmpHeaderData] = false;
+                                }
+                                else if (_isWaittingPeriodStop && _periodStopId == tmpHeaderData)
+                                {
+                                    _periodStopSendMsgEvent.Set();
+                                    _isWaittingPeriodStop = false;
+                                }
+
+                            }
                         }
-                    }
-                }, HeaderData, 0, (uint)Period));
+                    }, HeaderData, 0, (uint)Period));
+                }
             }
             _periodStopSendMsgEvent.WaitOne(Period);
             Thread.Sleep(10);

@@ -196,10 +196,13 @@ namespace WelreTia
             {
                 _periodStopId = ArbIDOrHeader;
 
-                if (_periodMessageStopFlagDic.ContainsKey(ArbIDOrHeader))
-                    _periodMessageStopFlagDic[ArbIDOrHeader] = true; //会在下一次周期发送前停止周期发送    
-                else
-                    _periodMessageStopFlagDic.Add(ArbIDOrHeader, true);
+                lock (_periodMessageDic)
+                {
+                    if (_periodMessageStopFlagDic.ContainsKey(ArbIDOrHeader))
+                        _periodMessageStopFlagDic[ArbIDOrHeader] = true; //会在下一次周期发送前停止周期发送    
+                    else
+                        _periodMessageStopFlagDic.Add(ArbIDOrHeader, true);
+                }
 
                 // The timer callback sends once more, turns itself into a one-shot after Period,
                 // then on that last shot sends again and sets this event. The wait is capped at 15
@@ -245,17 +248,24 @@ namespace WelreTia
             {
                 _periodStopId = key;
 
-                if (_periodIICMessageStopFlagDic.ContainsKey(key))
-                    _periodIICMessageStopFlagDic[key] = true; //会在下一次周期发送前停止周期发送  
-                else
-                    _periodIICMessageStopFlagDic.Add(key, true);
+                lock (_periodIICMessageDic)
+                {
+                    if (_periodIICMessageStopFlagDic.ContainsKey(key))
+                        _periodIICMessageStopFlagDic[key] = true; //会在下一次周期发送前停止周期发送  
+                    else
+                        _periodIICMessageStopFlagDic.Add(key, true);
+                }
 
                 _periodStopSendMsgEvent.WaitOne(15000);
                 _isWaittingPeriodStop = false;
 
                 _periodIICMessageTimerDic[key].Dispose();
-                _periodIICMessageTimerDic.Remove(key);
-                _periodIICMessageDic.Remove(key);
+                lock (_periodIICMessageDic)
+                {
+                    _periodIICMessageTimerDic.Remove(key);
+                    _periodIICMessageDic.Remove(key);
+                    _periodIICMessageStopFlagDic.Remove(key);
+                }
 
                 if (_periodIICMessageDataGchandleDic.ContainsKey(key))
                 {
@@ -498,59 +508,62 @@ namespace WelreTia
                     // This callback captures _cd, net and Period from the call that created the
                     // timer. Later calls for the same ID replace the message and interval, but
                     // these captured values stay as they were.
-                    _periodMessageTimerDic.Add(ArbIDOrHeader, new AccurateTimer((Objects, timerOrWaitFired) =>
+                    lock (_periodMessageDic)
                     {
-                        // The timer state arrives as a pointer to the int key given at creation,
-                        // not as a boxed value.
-                        int Key = (int)Marshal.PtrToStructure(Objects, typeof(int));
-                        lock (_periodMessageDic)
+                        _periodMessageTimerDic.Add(ArbIDOrHeader, new AccurateTimer((Objects, timerOrWaitFired) =>
                         {
-                            // Nothing is sent, and the start or stop handshake is never signalled,
-                            // while the device is closed or no device list is set. In that case
-                            // StartPeriodMessage waits the full Period.
-                            if (_periodMessageDic.ContainsKey(Key) && CurDevice != null && _cd.OpenFlag == true)
+                            // The timer state arrives as a pointer to the int key given at creation,
+                            // not as a boxed value.
+                            int Key = (int)Marshal.PtrToStructure(Objects, typeof(int));
+                            lock (_periodMessageDic)
                             {
-                                //CRC校验值置0
-                                if (CycHandler != null)
+                                // Nothing is sent, and the start or stop handshake is never signalled,
+                                // while the device is closed or no device list is set. In that case
+                                // StartPeriodMessage waits the full Period.
+                                if (_periodMessageDic.ContainsKey(Key) && CurDevice != null && _cd.OpenFlag == true)
                                 {
-                                    CycHandler(Key);
-                                    if (CycHandler_GetChecksum != null)
+                                    //CRC校验值置0
+                                    if (CycHandler != null)
                                     {
-                                        // The checksum handler gets a copy of Data1..Data8;
-                                        // writing to this array does not change the frame that is
-                                        // sent.
-                                        byte[] data = new byte[8];
-                                        data[0] = _periodMessageDic[Key].Data1;
-                                        data[1] = _periodMessageDic[Key].Data2;
-                                        data[2] = _periodMessageDic[Key].Data3;
-                                        data[3] = _periodMessageDic[Key].Data4;
-                                        data[4] = _periodMessageDic[Key].Data5;
-                                        data[5] = _periodMessageDic[Key].Data6;
-                                        data[6] = _periodMessageDic[Key].Data7;
-                                        data[7] = _periodMessageDic[Key].Data8;
-                                        CycHandler_GetChecksum(Key, data);
+                                        CycHandler(Key);
+                                        if (CycHandler_GetChecksum != null)
+                                        {
+                                            // The checksum handler gets a copy of Data1..Data8;
+                                            // writing to this array does not change the frame that is
+                                            // sent.
+                                            byte[] data = new byte[8];
+                                            data[0] = _periodMessageDic[Key].Data1;
+                                            data[1] = _periodMessageDic[Key].Data2;
+                                            data[2] = _periodMessageDic[Key].Data3;
+                                            data[3] = _periodMessageDic[Key].Data4;
+                                            data[4] = _periodMessageDic[Key].Data5;
+                                            data[5] = _periodMessageDic[Key].Data6;
+                                            data[6] = _periodMessageDic[Key].Data7;
+                                            data[7] = _periodMessageDic[Key].Data8;
+                                            CycHandler_GetChecksum(Key, data);
+                                        }
+                                    }
+                                    _cd.TxMessages(_periodMessageDic[Key] , 1, false, (eNetWorkID)net, false, false, false, false, false);
+                                 
+                                    // A pending stop is handled in two shots. This shot reschedules
+                                    // the timer as a one-shot after Period and sets the waiting flag.
+                                    // The next shot falls into the branch below and wakes
+                                    // StopPeriodMessage.
+                                    if (_periodMessageStopFlagDic.ContainsKey(Key) && _periodMessageStopFlagDic[Key])
+                                    {
+                                        _isWaittingPeriodStop = true;
+                                        _periodMessageTimerDic[Key].ChangeAccurateTimer((uint)Period, 0);
+                                        _periodMessageStopFlagDic[Key] = false;
+                                    }
+                                    else if (_isWaittingPeriodStop && (_periodStopId == Key))
+                                    {
+                                        _periodStopSendMsgEvent.Set();
+                                        _isWaittingPeriodStop = false;
                                     }
                                 }
-                                _cd.TxMessages(_periodMessageDic[Key] , 1, false, (eNetWorkID)net, false, false, false, false, false);
-                                 
-                                // A pending stop is handled in two shots. This shot reschedules
-                                // the timer as a one-shot after Period and sets the waiting flag.
-                                // The next shot falls into the branch below and wakes
-                                // StopPeriodMessage.
-                                if (_periodMessageStopFlagDic.ContainsKey(Key) && _periodMessageStopFlagDic[Key])
-                                {
-                                    _isWaittingPeriodStop = true;
-                                    _periodMessageTimerDic[Key].ChangeAccurateTimer((uint)Period, 0);
-                                    _periodMessageStopFlagDic[Key] = false;
-                                }
-                                else if (_isWaittingPeriodStop && (_periodStopId == Key))
-                                {
-                                    _periodStopSendMsgEvent.Set();
-                                    _isWaittingPeriodStop = false;
-                                }
                             }
-                        }
-                    }, ArbIDOrHeader, 0, (uint)Period));
+                        }, ArbIDOrHeader, 0, (uint)Period));
+                    }
                 }
             // Blocks for at most one period so the first send, made at due time 0, can signal the
             // event before the call returns.
@@ -667,46 +680,49 @@ namespace WelreTia
                 }
                 else
                 {
-                    _periodMessageTimerDic.Add(ArbIDOrHeader, new AccurateTimer((Objects, timerOrWaitFired) =>
+                    lock (_periodMessageDic)
                     {
-                        int Key = (int)Marshal.PtrToStructure(Objects, typeof(int));
-                        lock (_periodMessageDic)
+                        _periodMessageTimerDic.Add(ArbIDOrHeader, new AccurateTimer((Objects, timerOrWaitFired) =>
                         {
-                            if (_periodMessageDic.ContainsKey(Key) && CurDevice != null && _cd.OpenFlag == true)
+                            int Key = (int)Marshal.PtrToStructure(Objects, typeof(int));
+                            lock (_periodMessageDic)
                             {
-                                if (CycHandler != null)
-                                {//CRC校验值置0
-                                    CycHandler(Key);
-                                    if (CycHandler_GetChecksum != null)
+                                if (_periodMessageDic.ContainsKey(Key) && CurDevice != null && _cd.OpenFlag == true)
+                                {
+                                    if (CycHandler != null)
+                                    {//CRC校验值置0
+                                        CycHandler(Key);
+                                        if (CycHandler_GetChecksum != null)
+                                        {
+                                            byte[] data = new byte[8];
+                                            data[0] = _periodMessageDic[Key].Data1;
+                                            data[1] = _periodMessageDic[Key].Data2;
+                                            data[2] = _periodMessageDic[Key].Data3;
+                                            data[3] = _periodMessageDic[Key].Data4;
+                                            data[4] = _periodMessageDic[Key].Data5;
+                                            data[5] = _periodMessageDic[Key].Data6;
+                                            data[6] = _periodMessageDic[Key].Data7;
+                                            data[7] = _periodMessageDic[Key].Data8;
+                                            CycHandler_GetChecksum(Key, data);
+                                        }
+                                    }
+                                    _cd.TxMessages(_periodMessageDic[Key] , 1, false, (eNetWorkID)net, false, false, false, false, true);
+
+                                    if (_periodMessageStopFlagDic.ContainsKey(Key) && _periodMessageStopFlagDic[Key])
                                     {
-                                        byte[] data = new byte[8];
-                                        data[0] = _periodMessageDic[Key].Data1;
-                                        data[1] = _periodMessageDic[Key].Data2;
-                                        data[2] = _periodMessageDic[Key].Data3;
-                                        data[3] = _periodMessageDic[Key].Data4;
-                                        data[4] = _periodMessageDic[Key].Data5;
-                                        data[5] = _periodMessageDic[Key].Data6;
-                                        data[6] = _periodMessageDic[Key].Data7;
-                                        data[7] = _periodMessageDic[Key].Data8;
-                                        CycHandler_GetChecksum(Key, data);
+                                        _isWaittingPeriodStop = true;
+                                        _periodMessageTimerDic[Key].ChangeAccurateTimer((uint)Period, 0);
+                                        _periodMessageStopFlagDic[Key] = false;
+                                    }
+                                    else if (_isWaittingPeriodStop && (_periodStopId == Key))
+                                    {
+                                        _periodStopSendMsgEvent.Set();
+                                        _isWaittingPeriodStop = false;
                                     }
                                 }
-                                _cd.TxMessages(_periodMessageDic[Key] , 1, false, (eNetWorkID)net, false, false, false, false, true);
-
-                                if (_periodMessageStopFlagDic.ContainsKey(Key) && _periodMessageStopFlagDic[Key])
-                                {
-                                    _isWaittingPeriodStop = true;
-                                    _periodMessageTimerDic[Key].ChangeAccurateTimer((uint)Period, 0);
-                                    _periodMessageStopFlagDic[Key] = false;
-                                }
-                                else if (_isWaittingPeriodStop && (_periodStopId == Key))
-                                {
-                                    _periodStopSendMsgEvent.Set();
-                                    _isWaittingPeriodStop = false;
-                                }
                             }
-                        }
-                    }, ArbIDOrHeader, 0, (uint)Period));
+                        }, ArbIDOrHeader, 0, (uint)Period));
+                    }
                 }
             _periodStopSendMsgEvent.WaitOne(Period);
             Thread.Sleep(10);
@@ -809,30 +825,33 @@ namespace WelreTia
             }
             else
             {
-                _periodIICMessageTimerDic.Add(key, new AccurateTimer((Objects, timerOrWaitFired) =>
+                lock (_periodIICMessageDic)
                 {
-                    int Key = (int)Marshal.PtrToStructure(Objects, typeof(int));
-
-                    lock (_periodIICMessageDic)
+                    _periodIICMessageTimerDic.Add(key, new AccurateTimer((Objects, timerOrWaitFired) =>
                     {
-                        if (_periodIICMessageDic.ContainsKey(Key) && CurDevice != null && _cd.OpenFlag == true)
-                        {
-                            _cd.TxIICMessages(_periodIICMessageDic[Key] , false, false);
+                        int Key = (int)Marshal.PtrToStructure(Objects, typeof(int));
 
-                            if (_periodIICMessageStopFlagDic.ContainsKey(Key) && _periodIICMessageStopFlagDic[Key])
+                        lock (_periodIICMessageDic)
+                        {
+                            if (_periodIICMessageDic.ContainsKey(Key) && CurDevice != null && _cd.OpenFlag == true)
                             {
-                                _isWaittingPeriodStop = true;
-                                _periodIICMessageTimerDic[Key].ChangeAccurateTimer((uint)Period, 0);
-                                _periodIICMessageStopFlagDic[Key] = false;
-                            }
-                            else if (_isWaittingPeriodStop && (_periodStopId == Key))
-                            {
-                                _periodStopSendMsgEvent.Set();
-                                _isWaittingPeriodStop = false;
+                                _cd.TxIICMessages(_periodIICMessageDic[Key] , false, false);
+
+                                if (_periodIICMessageStopFlagDic.ContainsKey(Key) && _periodIICMessageStopFlagDic[Key])
+                                {
+                                    _isWaittingPeriodStop = true;
+                                    _periodIICMessageTimerDic[Key].ChangeAccurateTimer((uint)Period, 0);
+                                    _periodIICMessageStopFlagDic[Key] = false;
+                                }
+                                else if (_isWaittingPeriodStop && (_periodStopId == Key))
+                                {
+                                    _periodStopSendMsgEvent.Set();
+                                    _isWaittingPeriodStop = false;
+                                }
                             }
                         }
-                    }
-                }, key, 0, (uint)Period));
+                    }, key, 0, (uint)Period));
+                }
             }
             _periodStopSendMsgEvent.WaitOne(Period);
             Thread.Sleep(10);
