@@ -87,15 +87,21 @@ Signal_representation {
         }
 
         [Fact]
-        public void LoadLdfFile_ReadsHexLogicalValuesAndFrameNamesWithMs()
+        public void LoadLdfFile_ReadsHexValuesAndIdsAndNamesLyingWithinOthers()
         {
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".ldf");
-            File.WriteAllText(path, Ldf.Replace("WIPER_Status", "WIPER_Alarms").Replace("logical_value, 1,", "logical_value, 0x01,"));
+            File.WriteAllText(path, Ldf.Replace("WIPER_Status", "WIPER_Alarms").Replace("logical_value, 1,", "logical_value, 0x01,")
+                .Replace("0x21, WIPER", "0X21, WIPER").Replace("MotorTemp", "Mode"));
             LdfFileHandle.NodeNameItems = new HashSet<string> { "WIPER" };
             var ldf = new LdfFileHandle();
             ldf.LoadLdfFile(path);
             Assert.Equal(new uint[] { 0, 1 }, ldf.TxMessageItems[0].SignalGroup["WiperMode"].ValueItems.Select(x => x.Value));
             Assert.Equal(new[] { "BCM_Cmd", "WIPER_Alarms" }, ldf.LdfScheduleGroup["Normal"].ScheMsgItems.Select(x => x.Message));
+            // An uppercase 0X id, and a signal named within another: its own definition and encoding.
+            LdfMessage rx = Assert.Single(ldf.RxMessageItems);
+            Assert.Equal(0x21, rx.MessageId);
+            Assert.Equal(8, rx.SignalGroup["Mode"].SignalSize);
+            Assert.Equal(0.5m, rx.SignalGroup["Mode"].Factor);
         }
 
         [Fact]

@@ -118,9 +118,8 @@ namespace WelreTia
                     // gives 0x3C, "Master" and 8.
                     tmp_lm.MessageSize = int.Parse(yyy[2].Trim());
                     tmp_lm.Transmitter = yyy[1].Trim();
-                    // Only a lowercase "0x" prefix is read as hex; an uppercase "0X" id goes to
-                    // int.Parse and throws.
-                    tmp_lm.MessageId = yyy[0].Contains("0x") ? int.Parse(yyy[0].Replace("0x", "").Trim(), System.Globalization.NumberStyles.HexNumber) : int.Parse(yyy[0].Trim());
+                    // A "0x" or "0X" prefix is read as hex; anything else is parsed as decimal.
+                    tmp_lm.MessageId = yyy[0].ToLower().Contains("0x") ? int.Parse(yyy[0].ToLower().Replace("0x", "").Trim(), System.Globalization.NumberStyles.HexNumber) : int.Parse(yyy[0].Trim());
                     MatchCollection msgItems = Regex.Matches((mItem as Match).Value, @".+,\s{0,}\d{1,2}\s{0,};");
                     foreach (object msgItem in msgItems)
                     {
@@ -129,7 +128,7 @@ namespace WelreTia
                         // the Signals section, so the signal name sits at index 1 after ':'
                         // becomes ','.
                         msgContent = msgContent.Split(',')[1].Trim() + ","
-                                + Regex.Match(readAll, @".+" + msgContent.Split(',')[0].Trim() + @"\s{0,}:\s{0,}\d{1,2},\s{0,}0{0,1}x{0,1}X{0,1}[0-9A-Fa-f]{1,}\s{0,},\s{0,}.+;").Value;
+                                + Regex.Match(readAll, @".+\b" + msgContent.Split(',')[0].Trim() + @"\s{0,}:\s{0,}\d{1,2},\s{0,}0{0,1}x{0,1}X{0,1}[0-9A-Fa-f]{1,}\s{0,},\s{0,}.+;").Value;
                         msgContent = msgContent.Replace(":", ",").Replace("\t", "");
                         msgContentChip.Add(msgContent);
                     }
@@ -141,9 +140,9 @@ namespace WelreTia
                         string msgContent = (msgItem as Match).Value.Replace("\t", "").Replace(";", "");
                         string SignalTag = msgContent.Split(',')[0].Trim();
                         // Finds the encoding type whose signal list contains this signal; the name
-                        // is matched as a substring, so a signal whose name lies within another's
-                        // can match the wrong type.
-                        Match mSignalInfo = Regex.Match(mEncoding.Value, @"[A-Za-z0-9_]{1,}\s{0,}:\s{0,}[^;]*?" + SignalTag);
+                        // is matched whole, so a signal whose name lies within another's is not
+                        // taken for it.
+                        Match mSignalInfo = Regex.Match(mEncoding.Value, @"[A-Za-z0-9_]{1,}\s{0,}:\s{0,}[^;]*?\b" + SignalTag + @"\b");
                         // Signals without an encoding type, or with an empty one, are removed from
                         // the message rather than kept without scaling.
                         if (mSignalInfo.Value == "")

@@ -79,9 +79,9 @@ namespace WelreTia
                     // Field 0 is the ID, field 1 the publisher and field 2 the length in bytes.
                     Item.MessageSize = int.Parse(SpilT[2].Trim());
                     Item.Transmitter = SpilT[1].Trim();
-                    // Only a lowercase "0x" prefix is read as hex, so "0x1A" becomes 26. Anything
-                    // else is parsed as decimal.
-                    Item.MessageId = SpilT[0].Contains("0x") ? int.Parse(SpilT[0].Replace("0x", "").Trim(),System.Globalization.NumberStyles.HexNumber) : int.Parse(SpilT[0].Trim());
+                    // A "0x" or "0X" prefix is read as hex, so "0x1A" becomes 26. Anything else is
+                    // parsed as decimal.
+                    Item.MessageId = SpilT[0].ToLower().Contains("0x") ? int.Parse(SpilT[0].ToLower().Replace("0x", "").Trim(),System.Globalization.NumberStyles.HexNumber) : int.Parse(SpilT[0].Trim());
 
                     string StrMsg;
                     MatchCollection MstItemsValue = Regex.Matches((MstItem as Match).Value, @".+,\s{0,}\d{1,2}\s{0,};");
@@ -94,7 +94,7 @@ namespace WelreTia
                         // definition line anywhere in the file. After ':' becomes ',', field 0 is
                         // the bit offset and field 1 is the signal name, which LoadLdfMessage uses
                         // as the key.
-                        StrMsgName = s1 + "," + Regex.Match(text, @".+" + StrMsg.Split(',')[0].Trim() + @"\s{0,}:\s{0,}\d{1,2},\s{0,}0{0,1}x{0,1}X{0,1}\d{1,}\s{0,},\s{0,}.+;").Value;
+                        StrMsgName = s1 + "," + Regex.Match(text, @".+\b" + StrMsg.Split(',')[0].Trim() + @"\s{0,}:\s{0,}\d{1,2},\s{0,}0{0,1}x{0,1}X{0,1}[0-9A-Fa-f]{1,}\s{0,},\s{0,}.+;").Value;
                         StrMsgName = StrMsgName.Replace(":", ",").Replace("\t", "");
                         SignalValueString.Add(StrMsgName);
                     }
@@ -111,7 +111,7 @@ namespace WelreTia
                         // Finds the "Encoding : sig1, sig2;" entry in Signal_representation that
                         // lists this signal. Signals with no encoding are dropped from the frame,
                         // so SignalGroup ends up holding only encoded signals.
-                        Match SignalRepItem = Regex.Match(MstSignalRep.Value, @"[A-Za-z0-9_]{1,}\s{0,}:\s{0,}[^;]*?"+ SignalName);
+                        Match SignalRepItem = Regex.Match(MstSignalRep.Value, @"[A-Za-z0-9_]{1,}\s{0,}:\s{0,}[^;]*?\b"+ SignalName + @"\b");
                         if (SignalRepItem.Value == "")
                         {
                             MsgItems[Item.MessageId].SignalGroup.Remove(SignalName);
