@@ -163,6 +163,7 @@ Signal_representation {
             Assert.Equal("02 10 03", single.MeData);
             Assert.Equal(3u, single.Dlc);
             Assert.False(single.IsMultiframe);
+            Assert.Equal("02 10 00", ctl.OperationMes("7e0 02 10 xx", false, out er).MeData);
 
             FireMessage multi = ctl.OperationMes("0x7E0 0A 2E F1 90 41 42 43 44 45 46 47", true, out er);
             Assert.Equal("", er);

@@ -622,8 +622,8 @@ namespace WelreTia
                 #endregion
                 message.ArbId = IsMessageUpper(SplitStr[0]);
                 message.Dlc = (byte)(SplitStr.Count() - 1);
-                // Placeholder X characters in the data are sent as 0, after the ID is taken out.
-                message.MeData = IsMessageUpper(string.Join(" ", SplitStr.Skip(1)).Replace("X", "0"));
+                // Placeholder x or X characters in the data are sent as 0, after the ID is taken out.
+                message.MeData = IsMessageUpper(string.Join(" ", SplitStr.Skip(1)).ToUpper().Replace("X", "0"));
 
                 return true;
             }

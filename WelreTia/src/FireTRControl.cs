@@ -653,7 +653,7 @@ namespace WelreTia
                 //DLC
                 message.Dlc = (byte)(datalssm.Count() - 1);
                 //最终传输给指定接口的数据
-                message.MeData = IsMessageUpper(string.Join(" ", datalssm.Skip(1)).Replace("X", "0"));
+                message.MeData = IsMessageUpper(string.Join(" ", datalssm.Skip(1)).ToUpper().Replace("X", "0"));
 
                 return true;
             }
