@@ -66,8 +66,11 @@ namespace RenbeMex
             { 
                 this.SetValue(NumericEntry.ValueProperty, value);
                 // Bindings and SetValue calls do not pass through this setter, so only assignments
-                // through this property refresh the text box, with the value as clamped.
-                this.txt_MainBox.Text = this.Value.ToString();
+                // through this property refresh the text box, with the value as clamped. Text that
+                // already reads as that value, such as "1." being typed, is left as it stands.
+                decimal shown;
+                if (!Decimal.TryParse(this.txt_MainBox.Text, out shown) || shown != this.Value)
+                    this.txt_MainBox.Text = this.Value.ToString();
             }
         }
         /// <summary>
@@ -245,8 +248,11 @@ namespace RenbeMex
                 // Text non-empty here.
                 txt_MainBox.Text = txt_MainBox.Text.ToString().Remove(txt_MainBox.Text.ToString().Length - 1);  //移除最新输入的非数字
                 txt_MainBox.CaretIndex = txt_MainBox.Text.ToString().Length;
-                // Coercion moves this 0 into range, so with Minimum 5 Value becomes 5.
-                Value = new decimal(0);
+                // The digits left are kept; text that still does not parse gives 0, which
+                // coercion moves into range, so with Minimum 5 Value becomes 5.
+                decimal kept;
+                Decimal.TryParse(txt_MainBox.Text, out kept);
+                Value = kept;
             }
         }
 
