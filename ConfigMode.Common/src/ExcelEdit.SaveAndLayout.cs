@@ -187,9 +187,9 @@ namespace ConfigMode.Common
         {
             Microsoft.Office.Interop.Excel._Worksheet worksheet = this.wb.Worksheets[SheetNumber];
             string startCell = this.ToName(ColS) + RowS.ToString();
-            // The end cell adds the counts without subtracting one. For example, ColS 1, RowS 2
-            // and both counts 1 give the range from column 1 row 2 to column 2 row 3.
-            string endCell = this.ToName(ColS + ColCount) + (RowS + RowCount).ToString();
+            // The end cell is the last of the counted cells. For example, ColS 1, RowS 2 and both
+            // counts 1 give the single cell at column 1 row 2.
+            string endCell = this.ToName(ColS + ColCount - 1) + (RowS + RowCount - 1).ToString();
             Range range = worksheet.Range[startCell, endCell];
             range.Borders.LineStyle = XlLineStyle.xlContinuous;
         }
