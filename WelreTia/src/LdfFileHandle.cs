@@ -119,7 +119,7 @@ namespace WelreTia
                     tmp_lm.MessageSize = int.Parse(yyy[2].Trim());
                     tmp_lm.Transmitter = yyy[1].Trim();
                     // A "0x" or "0X" prefix is read as hex; anything else is parsed as decimal.
-                    tmp_lm.MessageId = yyy[0].ToLower().Contains("0x") ? int.Parse(yyy[0].ToLower().Replace("0x", "").Trim(), System.Globalization.NumberStyles.HexNumber) : int.Parse(yyy[0].Trim());
+                    tmp_lm.MessageId = yyy[0].Trim().StartsWith("0x", StringComparison.OrdinalIgnoreCase) ? Convert.ToInt32(yyy[0].Trim(), 16) : int.Parse(yyy[0].Trim());
                     MatchCollection msgItems = Regex.Matches((mItem as Match).Value, @".+,\s{0,}\d{1,2}\s{0,};");
                     foreach (object msgItem in msgItems)
                     {

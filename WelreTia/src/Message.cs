@@ -81,7 +81,7 @@ namespace WelreTia
                     Item.Transmitter = SpilT[1].Trim();
                     // A "0x" or "0X" prefix is read as hex, so "0x1A" becomes 26. Anything else is
                     // parsed as decimal.
-                    Item.MessageId = SpilT[0].ToLower().Contains("0x") ? int.Parse(SpilT[0].ToLower().Replace("0x", "").Trim(),System.Globalization.NumberStyles.HexNumber) : int.Parse(SpilT[0].Trim());
+                    Item.MessageId = SpilT[0].Trim().StartsWith("0x", StringComparison.OrdinalIgnoreCase) ? Convert.ToInt32(SpilT[0].Trim(), 16) : int.Parse(SpilT[0].Trim());
 
                     string StrMsg;
                     MatchCollection MstItemsValue = Regex.Matches((MstItem as Match).Value, @".+,\s{0,}\d{1,2}\s{0,};");
